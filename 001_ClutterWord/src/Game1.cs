@@ -27,7 +27,7 @@ namespace ClutterWord
             cGameEngine.Graphics.PreferredBackBufferWidth = 1280;
             cGameEngine.Initialize(this, false);
             Global.Network = new cNetworkSimple();
-            Exiting += new System.EventHandler(Game1_Exiting);
+            Exiting += Game1_Exiting;
         }
   
         private void Player_SignedIn(object sender, SignedInEventArgs e)

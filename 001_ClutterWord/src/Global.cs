@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GameEngine;
 using GameEngine.Network;
-using GameEngine.Primitives;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using System.Reflection;
 using ClutterWord;
@@ -713,7 +712,7 @@ namespace ClutterWord
             }
 
             // Must run after LoadDictionary, otherwise the empty totals never match.
-            if ((Sum != 119589009) || (TotalCount != 173249) || (TotalAmount != 1576529))
+            if ((Sum != 23971056) || (TotalCount != 40080) || (TotalAmount != 316661))
             {
                 if (Global.Network != null)
                 {

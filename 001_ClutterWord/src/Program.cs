@@ -87,7 +87,7 @@ namespace ClutterWord
 
             protected override void Draw(GameTime gameTime)
             {
-                base.GraphicsDevice.Clear(Color.TransparentBlack);
+                base.GraphicsDevice.Clear(Color.Transparent);
 
                 cGameEngine.SpriteBatch.Begin();
 

@@ -659,8 +659,8 @@ namespace ClutterWord
 
                 // The blue layer fades out as time drops, while the red layer drawn over it fades
                 // in.
-                Color ColorBlue = new Color(255, 255, 255, RedAlpha);
-                Color ColorRed = new Color(255, 255, 255, BlueAlpha);
+                Color ColorBlue = new Color(255, 255, 255, (int)RedAlpha);
+                Color ColorRed = new Color(255, 255, 255, (int)BlueAlpha);
 
                 GameEngine.cGameEngine.SpriteBatch.Draw(mBackgroundBlue, Vector2.Zero, ColorBlue);
                 GameEngine.cGameEngine.SpriteBatch.Draw(mBackgroundRed, Vector2.Zero, ColorRed);

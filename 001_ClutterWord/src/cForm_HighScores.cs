@@ -133,12 +133,12 @@ namespace ClutterWord
 
             if (!PopUpIsShowing)
             {
-                if (cGameEngine.InputManager.ThumbstickLeftJustPressedRight[Global.PlayerIndexActive])
+                if (cGameEngine.InputManager.ThumbstickLeftJustPressedRight[(int)Global.PlayerIndexActive])
                 {
                     mPanelManager.PanelNext();
                 }
 
-                if (cGameEngine.InputManager.ThumbstickLeftJustPressedLeft[Global.PlayerIndexActive])
+                if (cGameEngine.InputManager.ThumbstickLeftJustPressedLeft[(int)Global.PlayerIndexActive])
                 {
                     mPanelManager.PanelPrevious();
                 }

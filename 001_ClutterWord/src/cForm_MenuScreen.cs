@@ -222,8 +222,8 @@ namespace ClutterWord
                 cPlayerScore.PlayersRemoveAllFromGame();
                 Global.SinglePlayer = true;
                 // Players are cleared first so the signed-in gamer is the only one in the game.
-                cPlayerScore.PlayerAddToCurrentGame(Global.SIG.Gamertag);
-                Global.StartGame("");
+                cPlayerScore.PlayerAddToCurrentGame(Global.SIG.Gamertag, null);
+                Global.StartGame("", TimeSpan.Zero);
             }
             else
             {

@@ -30,11 +30,11 @@ namespace ClutterWord
 
             // Both buttons answer only the pad of Global.PlayerIndexActive, read when the popup is
             // initialized.
-            cButton_FlashWhenPressed b = new cButton_FlashWhenPressed(600, 620,  cGameEngine.Content.Load<Texture2D>(@"Menus/Cancel_Idle"), cGameEngine.Content.Load<Texture2D>(@"Menus/Cancel_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.Button_B, Global.PlayerIndexActive);
+            cButton_FlashWhenPressed b = new cButton_FlashWhenPressed(600, 620,  cGameEngine.Content.Load<Texture2D>(@"Menus/Cancel_Idle"), cGameEngine.Content.Load<Texture2D>(@"Menus/Cancel_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.B, Global.PlayerIndexActive);
             b.ButtonProc = Button_Cancel;
             ButtonAdd(b);
 
-            b = new cButton_FlashWhenPressed(200, 620,  cGameEngine.Content.Load<Texture2D>(@"Menus/PurchaseGame_Idle"), cGameEngine.Content.Load<Texture2D>(@"Menus/PurchaseGame_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.Button_X, Global.PlayerIndexActive);
+            b = new cButton_FlashWhenPressed(200, 620,  cGameEngine.Content.Load<Texture2D>(@"Menus/PurchaseGame_Idle"), cGameEngine.Content.Load<Texture2D>(@"Menus/PurchaseGame_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.X, Global.PlayerIndexActive);
             b.ButtonProc = Button_Purchase_Game;
             ButtonAdd(b);
         }

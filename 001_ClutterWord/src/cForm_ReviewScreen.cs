@@ -190,23 +190,23 @@ namespace ClutterWord
             // countdown below keeps running.
             if (!PopUpIsShowing)
             {
-                if (cGameEngine.InputManager.ThumbstickLeftJustPressedRight[Global.PlayerIndexActive])
+                if (cGameEngine.InputManager.ThumbstickLeftJustPressedRight[(int)Global.PlayerIndexActive])
                 {
                     mPanelManager.PanelNext();
                 }
 
-                if (cGameEngine.InputManager.ThumbstickLeftJustPressedLeft[Global.PlayerIndexActive])
+                if (cGameEngine.InputManager.ThumbstickLeftJustPressedLeft[(int)Global.PlayerIndexActive])
                 {
                     mPanelManager.PanelPrevious();
                 }
 
                 mPanelManager.Update();
 
-                if (cGameEngine.InputManager.ButtonJustPressedStart[Global.PlayerIndexActive])
+                if (cGameEngine.InputManager.ButtonJustPressedStart[(int)Global.PlayerIndexActive])
                 {
                     // The Start press is consumed so the popup does not see the same press and
                     // close straight away.
-                    cGameEngine.InputManager.ButtonJustPressedStart[Global.PlayerIndexActive] = false;
+                    cGameEngine.InputManager.ButtonJustPressedStart[(int)Global.PlayerIndexActive] = false;
                     PopUpAdd(new cForm_OptionsPopUp("Forms/Paused"));
                 }
             }
@@ -269,7 +269,7 @@ namespace ClutterWord
             {
                 cGameEngine.SpriteBatch.Draw(mCountDownTimerBackground, new Vector2(704, 620), Color.White);
                 // Seconds are cut to a whole number, so 0.9 seconds left shows as 0.
-                cGameEngine.DrawInt32(mFont, (Int32)mCountDownTimer.TotalSeconds, new Vector2(1070, 620), Color.White, cGameEngine.NUMBER_JUSTIFICATION.JUSTIFY_RIGHT);
+                cGameEngine.DrawInt32(mFont, (Int32)mCountDownTimer.TotalSeconds, new Vector2(1070, 620), Color.White, cGameEngine.NUMBER_JUSTIFICATION.Right);
             }
         }
 

@@ -23,7 +23,7 @@ namespace ClutterWord
                     // TimeSpan of 1:30.
                     TimeSpan expiring_time = new TimeSpan(0, 0, 0, 0, ((BinaryReader)Packet.PacketData).ReadInt32());
 
-                    if (game_or_round == cPacketSender.GB_OR_RS.GAME_BOARD)
+                    if (game_or_round == cPacketSender.GB_OR_RS.GameBoard)
                     {
                         Global.StartGame(strGameBoard, expiring_time);
                     }

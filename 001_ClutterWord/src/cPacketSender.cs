@@ -1,5 +1,4 @@
 using System;
-using GameEngine.Structures;
 using GameEngine.Network;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;

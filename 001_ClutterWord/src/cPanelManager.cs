@@ -34,9 +34,9 @@ namespace ClutterWord
 
         private Vector2 mStaticPostion = new Vector2(155, 88);
 
-        private cGrowAndShrinkTexture2D mArrowRight;
+        private cShrinkAndGrowTexture2D mArrowRight;
 
-        private cGrowAndShrinkTexture2D mArrowLeft;
+        private cShrinkAndGrowTexture2D mArrowLeft;
 
         private Texture2D mChangeSortingIcon;
 
@@ -46,12 +46,12 @@ namespace ClutterWord
 
         public cPanelManager()
         {
-            mArrowRight = new cGrowAndShrinkTexture2D(cGameEngine.Content.Load<Texture2D>(@"Menus/ArrowRight"));
+            mArrowRight = new cShrinkAndGrowTexture2D(cGameEngine.Content.Load<Texture2D>(@"Menus/ArrowRight"), 3, 0);
             mArrowRight.X = 1108;
             mArrowRight.Y = 282;
             mArrowRight.Initialize();
 
-            mArrowLeft = new cGrowAndShrinkTexture2D(cGameEngine.Content.Load<Texture2D>(@"Menus/ArrowLeft"));
+            mArrowLeft = new cShrinkAndGrowTexture2D(cGameEngine.Content.Load<Texture2D>(@"Menus/ArrowLeft"), 3, 0);
             mArrowLeft.X = 18;
             mArrowLeft.Y = 282;
             mArrowLeft.Initialize();

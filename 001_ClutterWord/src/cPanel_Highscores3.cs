@@ -178,7 +178,7 @@ namespace ClutterWord
                 while(p != null)
                 {
                     p.FormatScores();
-                    cGameEngine.DrawInt32(mFont, rank, new Vector2(Position.X + 80, 173 + offset * 24), Color.White, cGameEngine.NUMBER_JUSTIFICATION.LEFT);
+                    cGameEngine.DrawInt32(mFont, rank, new Vector2(Position.X + 80, 173 + offset * 24), Color.White, cGameEngine.NUMBER_JUSTIFICATION.Left);
                     cGameEngine.SpriteBatch.DrawString(mFont, p.GamerTagFormat, new Vector2(Position.X + 125, 173 + offset * 24), Color.White);
                     // Values are right-aligned by taking the text width away from each column's
                     // right edge; for example, text 40 wide ends at 500 and starts at 460.

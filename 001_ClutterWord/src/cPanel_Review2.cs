@@ -195,7 +195,7 @@ namespace ClutterWord
 
             if (GamePad.GetState((PlayerIndex)Global.PlayerIndexActive).Buttons.X == ButtonState.Pressed)
             {
-                if (Global.GameBoard!=null && PanelManager.PanelState == PanelManager.PANEL_STATE.IDLE && !cGameEngine.FormManager.TransitionInProgress)
+                if (Global.GameBoard!=null && PanelManager.PanelState == cPanelManager.PANEL_STATES.StaticPanel && !cGameEngine.FormManager.TransitionInProgress)
                 {
                     Global.GameBoard.Draw();
                 }

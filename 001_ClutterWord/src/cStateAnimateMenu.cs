@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using GameEngine;
-using GameEngine.Structures;
 
 namespace ClutterWord
 {
@@ -49,6 +48,10 @@ namespace ClutterWord
         Color mSLSLogoColor = new Color(255, 255, 255, 0);
         cButton_FlashWhenPressed mButtonPurchase = null;
         #endregion
+        public enum MENU_STATES
+        {
+            ANIM_IN = 10
+        }
         public cStateAnimateMenu(cForm_MenuScreen Form)
         {
             mStateId = 10;

@@ -10,7 +10,6 @@ namespace GameEngine
 	public static class BoundingBoxRenderer
 	{
 		static BasicEffect effect;
-		static VertexDeclaration vertDecl;
 		static VertexPositionColor[] verts = new VertexPositionColor[8];
 		/// <summary>
 		/// Each pair is one edge: the first row joins corners 0-3, the middle row joins front to
@@ -25,14 +24,13 @@ namespace GameEngine
 
 		public static void Render(BoundingBox box, GraphicsDevice graphicsDevice, Matrix view, Matrix projection, Color color)
 		{
-			// The effect and declaration are made once from the first device passed in and reused
+			// The effect is made once from the first device passed in and reused
 			// on later calls.
 			if (effect == null)
 			{
-				effect = new BasicEffect(graphicsDevice, null);
+				effect = new BasicEffect(graphicsDevice);
 				effect.VertexColorEnabled = true;
 				effect.LightingEnabled = false;
-				vertDecl = new VertexDeclaration(graphicsDevice, VertexPositionColor.VertexElements);
 			}
 
 			// GetCorners returns the near face as corners 0-3 and the far face as 4-7, matching
@@ -45,13 +43,11 @@ namespace GameEngine
 				verts[i].Color = color;
 			}
 
-			graphicsDevice.VertexDeclaration = vertDecl;
 			effect.View = view;
 			effect.Projection = projection;
-			effect.Begin();
 			foreach (EffectPass pass in effect.CurrentTechnique.Passes)
 			{
-				pass.Begin();
+				pass.Apply();
 				// 24 indices over 2 per line gives 12 lines, one per box edge.
 				graphicsDevice.DrawUserIndexedPrimitives(
 						PrimitiveType.LineList,
@@ -62,9 +58,7 @@ namespace GameEngine
 						0,
 						indices.Length / 2
 					);
-				pass.End();
 			}
-			effect.End();
 		}
 	}
 }

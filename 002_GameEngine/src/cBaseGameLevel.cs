@@ -7,55 +7,8 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace GameEngine
 {
-    // this is the structure for point sprites, must match the point sprite vertex shader declaration
-
-                   
-    internal struct VertexPointSprite
-    {
-        /// <summary>
-        /// Field order and size must match VertexElements and the shader: a 12-byte position at
-        /// offset 0, then a 4-byte point size at offset 12.
-        /// </summary>
-        Vector3 position;
-        float pointSize;
-
-        readonly static public VertexElement[] VertexElements = new VertexElement[]
-        {
-            new VertexElement(
-                0, // Stream Number
-                0,    // Offset
-                VertexElementFormat.Vector3,
-                VertexElementMethod.Default,
-                VertexElementUsage.Position, // Usage
-                0 // Usage index
-                ),
-            new VertexElement(
-                0, // Stream Number
-                (short)(sizeof(float)*3),    // Offset
-                VertexElementFormat.Single,
-                VertexElementMethod.Default,
-                VertexElementUsage.PointSize, // Usage
-                0 // Usage index
-                )
-        };
-
-        /// <summary>
-        /// Three position floats plus one size float make 16 bytes.
-        /// </summary>
-        public static int SizeInBytes = sizeof(float) * 4;
-
-       public VertexPointSprite(Vector3 position, float pointSize)
-        {
-            this.position = position;
-            this.pointSize = pointSize;
-        }
-    }
-
     public class cBaseGameLevel
     {
-        Effect PointSpritesEffect;
-        VertexDeclaration pointSpriteVertexDeclaration;
-
         List<cPointSprite> PointSprites = new List<cPointSprite>();
 
         /// <summary>
@@ -63,15 +16,8 @@ namespace GameEngine
         /// that was not added.
         /// </summary>
         static int mNextPSID = 0;
-        /// <summary>
-        /// Must run before any point sprite is drawn, since Draw uses this effect and declaration.
-        /// </summary>
         public virtual void Initialize()
         {
-
-            PointSpritesEffect = cGameEngine.PrivateContent.Load<Effect>("PointSprite");
-
-            pointSpriteVertexDeclaration = new VertexDeclaration(cGameEngine.Graphics.GraphicsDevice, VertexPointSprite.VertexElements);
         }
 
         /// <summary>
@@ -198,24 +144,17 @@ namespace GameEngine
         {
             if (PSprites.Count > 0)
             {
-                // Sprites are drawn without culling and with alpha blending. Depth writes are off
-                // so overlapping transparent sprites do not hide each other. Nothing changes when
-                // the list is empty.
-                cGameEngine.Graphics.GraphicsDevice.RenderState.CullMode = CullMode.None;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.PointSpriteEnable = true;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.PointSizeMax = 1200;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
+                // Sprites are drawn with alpha blending and without depth, so overlapping
+                // transparent sprites do not hide each other. Nothing changes when the list is
+                // empty.
+                cGameEngine.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 for (int i = 0; i < PSprites.Count; i++)
                 {
-                    PSprites[i].Draw(PointSpritesEffect, pointSpriteVertexDeclaration);
+                    PSprites[i].Draw();
                 }
 
-                //Restore render states
-                cGameEngine.Graphics.GraphicsDevice.RenderState.PointSpriteEnable = false;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.CullMode = CullMode.CullClockwiseFace;
-                cGameEngine.Graphics.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
+                cGameEngine.SpriteBatch.End();
             }
         }
 

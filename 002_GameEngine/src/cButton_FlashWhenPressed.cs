@@ -15,6 +15,7 @@ namespace GameEngine
             B,
             X,
             Y,
+            BACK,
         }
 
         int mShowHighlight = 0;
@@ -74,7 +75,8 @@ namespace GameEngine
                 if ((cGameEngine.InputManager.MenuJustPressedA && mGamePadButton == GAMEPAD_BUTTON.A) ||
                     (cGameEngine.InputManager.MenuJustPressedB && mGamePadButton == GAMEPAD_BUTTON.B) ||
                     (cGameEngine.InputManager.MenuJustPressedX && mGamePadButton == GAMEPAD_BUTTON.X) ||
-                    (cGameEngine.InputManager.MenuJustPressedY && mGamePadButton == GAMEPAD_BUTTON.Y))
+                    (cGameEngine.InputManager.MenuJustPressedY && mGamePadButton == GAMEPAD_BUTTON.Y) ||
+                    (cGameEngine.InputManager.MenuJustPressedBack && mGamePadButton == GAMEPAD_BUTTON.BACK))
                 {
                     if (mButtonProc != null && mEnabled && mVisible)
                     {
@@ -92,7 +94,8 @@ namespace GameEngine
                 if ((cGameEngine.InputManager.ButtonJustPressedA[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.A) ||
                     (cGameEngine.InputManager.ButtonJustPressedB[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.B) ||
                     (cGameEngine.InputManager.ButtonJustPressedX[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.X) ||
-                    (cGameEngine.InputManager.ButtonJustPressedY[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.Y))
+                    (cGameEngine.InputManager.ButtonJustPressedY[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.Y) ||
+                    (cGameEngine.InputManager.ButtonJustPressedBack[mPlayerIndex] && mGamePadButton == GAMEPAD_BUTTON.BACK))
                 {
                     if (mButtonProc != null && mEnabled && mVisible)
                     {

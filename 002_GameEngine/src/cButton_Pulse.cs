@@ -9,12 +9,12 @@ namespace GameEngine
     /// </summary>
     public class cButton_Pulse : cButton
     {
-        cGrowAndShrinkTexture2D mSelectedButton;
+        cShrinkAndGrowTexture2D mSelectedButton;
 
         public cButton_Pulse(int X, int Y, Texture2D ButtonTexture, Texture2D ButtonTextureSelected) :
             base(X, Y, ButtonTexture, ButtonTextureSelected)
         {
-            mSelectedButton = new cGrowAndShrinkTexture2D(ButtonTextureSelected, 3/*inc frames*/, 0/*increment by*/);
+            mSelectedButton = new cShrinkAndGrowTexture2D(ButtonTextureSelected, 3/*inc frames*/, 0/*increment by*/);
             mSelectedButton.X = X;
             mSelectedButton.Y = Y;
             mSelectedButton.InflationMax = 10;

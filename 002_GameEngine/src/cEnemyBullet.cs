@@ -9,7 +9,7 @@ namespace GameEngine
     public class cEnemyBullet: cUnit
     {
         
-        public cPointSprite PS = null;
+        public cPointSprite PS;
         public override void Update()
         {
             base.Update();

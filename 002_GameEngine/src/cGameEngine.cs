@@ -52,7 +52,7 @@ namespace GameEngine
      private static GamerServicesComponent mGSC;
         /// <summary>
         /// The graphics manager must already be assigned, since anti-aliasing uses it. Sixteen
-        /// samples at quality 8 is asked for, and ApplyChanges rebuilds the device.
+        /// samples are asked for, and ApplyChanges rebuilds the device.
         /// </summary>
         public static void Initialize( Game Game, bool EnableAntiAliasing, bool EnableBasicEffectLighting )
         {
@@ -68,8 +68,7 @@ namespace GameEngine
             if ( EnableAntiAliasing )
             {
                 Graphics.PreferMultiSampling = true;
-                Graphics.GraphicsDevice.PresentationParameters.MultiSampleType = MultiSampleType.SixteenSamples;
-                Graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality = 8;
+                Graphics.GraphicsDevice.PresentationParameters.MultiSampleCount = 16;
                 Graphics.ApplyChanges();
             }
         }
@@ -458,31 +457,27 @@ namespace GameEngine
             Draw2D( time );
             Draw3D( time );
             Draw2DAfter3D( time );
-            SpriteBatch.Begin( SpriteBlendMode.AlphaBlend );
+            SpriteBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied );
             FormManager.DrawTransitions( time );
             SpriteBatch.End();
         }
 
         public static void Draw2D( GameTime time )
         {
-            SpriteBatch.Begin( SpriteBlendMode.AlphaBlend );
+            SpriteBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied );
             FormManager.Draw( time );
             SpriteBatch.End();
         }
 
         public static void Draw3D( GameTime time )
         {
-            // Depth and alpha-test state are set here again each frame because the SpriteBatch
-            // pass just before leaves them changed. Alpha test drops pixels with alpha up to 50 so
-            // they do not write depth.
-            Graphics.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            Graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            Graphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            Graphics.GraphicsDevice.RenderState.AlphaTestEnable = true;
-            Graphics.GraphicsDevice.RenderState.ReferenceAlpha = 50;
+            // Depth and blend state are set here again each frame because the SpriteBatch pass
+            // just before leaves them changed. XNA 4.0 has no alpha test in the device state.
+            Graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            Graphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             if ( mEnableAnitAliasing )
             {
-                Graphics.GraphicsDevice.RenderState.MultiSampleAntiAlias = true;
+                Graphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
             }
             FormManager.Draw3D();
         }
@@ -505,7 +500,7 @@ namespace GameEngine
                 mFrameCount = 0;
                 mLastSecond = time.TotalGameTime.Seconds;
             }
-            SpriteBatch.Begin( SpriteBlendMode.AlphaBlend );
+            SpriteBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied );
             FormManager.Draw2DAfter3D();
             // The FPS text uses whichever font comes first in the dictionary, so at least one font
             // must be added before it can show.

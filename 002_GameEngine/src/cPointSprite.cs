@@ -42,32 +42,17 @@ namespace GameEngine
             Position += Velocity;
         }
 
-        public void Draw(Effect PointSpritesEffect, VertexDeclaration pointSpriteVertexDeclaration)
+        /// <summary>
+        /// XNA 4.0 has no point sprites, so the texture is drawn Size pixels square, centred where
+        /// Position lands on the screen; SpriteBatch must be between Begin and End.
+        /// </summary>
+        public void Draw()
         {
-            VertexPointSprite[] Buffer = new VertexPointSprite[1];
-            Buffer[0] = new VertexPointSprite(Position, Size);
-
             // The world part is identity, so the sprite's World field is not applied; Position
             // alone places it.
-            Matrix WVP = Matrix.Identity * cGameEngine.View * cGameEngine.Projection;
+            Vector3 P = cGameEngine.Graphics.GraphicsDevice.Viewport.Project(Position, cGameEngine.Projection, cGameEngine.View, Matrix.Identity);
 
-            PointSpritesEffect.Parameters["WVPMatrix"].SetValue(WVP);
-            PointSpritesEffect.Parameters["SpriteTexture"].SetValue(Textures[Index]);
-
-            PointSpritesEffect.Begin();
-            foreach (EffectPass pass in PointSpritesEffect.CurrentTechnique.Passes)
-            {
-                pass.Begin();
-
-                cGameEngine.Graphics.GraphicsDevice.VertexDeclaration = pointSpriteVertexDeclaration;
-
-                cGameEngine.Graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.PointList, Buffer, 0, Buffer.Length);
-
-
-                pass.End();
-            }
-            PointSpritesEffect.End();
-
+            cGameEngine.SpriteBatch.Draw(Textures[Index], new Rectangle((int)P.X - Size / 2, (int)P.Y - Size / 2, Size, Size), Color.White);
         }
 
     }

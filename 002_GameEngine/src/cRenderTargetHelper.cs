@@ -71,8 +71,9 @@ namespace GameEngine
                 mRenderTarget = new RenderTarget2D(cGameEngine.Graphics.GraphicsDevice,
                                                    pp.BackBufferWidth,
                                                    pp.BackBufferHeight,
-                                                   1,
-                                                   SurfaceFormat.Color);
+                                                   false,
+                                                   SurfaceFormat.Color,
+                                                   DepthFormat.None);
             }
             else
             {
@@ -80,10 +81,11 @@ namespace GameEngine
                 mRenderTarget = new RenderTarget2D(cGameEngine.Graphics.GraphicsDevice,
                                                    TargetWidth,
                                                    TargetHeight,
-                                                   1,
+                                                   false,
                                                    SurfaceFormat.Color,
-                                                   cGameEngine.Graphics.GraphicsDevice.DepthStencilBuffer.MultiSampleType,
-                                                   cGameEngine.Graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality);
+                                                   DepthFormat.None,
+                                                   cGameEngine.Graphics.GraphicsDevice.PresentationParameters.MultiSampleCount,
+                                                   RenderTargetUsage.DiscardContents);
             }
         }
 
@@ -96,7 +98,7 @@ namespace GameEngine
 
         public void StartRender(Color ClearColor)
         {
-            cGameEngine.Graphics.GraphicsDevice.SetRenderTarget(0, mRenderTarget);
+            cGameEngine.Graphics.GraphicsDevice.SetRenderTarget(mRenderTarget);
             cGameEngine.Graphics.GraphicsDevice.Clear(ClearColor);
 
             // The batch opened here must be closed with EndRender before anything else draws.
@@ -135,12 +137,10 @@ namespace GameEngine
             // the target.
             cGameEngine.SpriteBatch.End();
 
-            cGameEngine.Graphics.GraphicsDevice.SetRenderTarget(0, null);
+            cGameEngine.Graphics.GraphicsDevice.SetRenderTarget(null);
 
-            // At this point the rendertarget is still unavailable because we
-            // have not yet finished copying data out - we need RenderTarget1
-            // again (likely the back buffer)
-            mTexture = mRenderTarget.GetTexture();
+            // Once unbound, the render target is itself the texture to draw.
+            mTexture = mRenderTarget;
         }
     }
 }

@@ -154,7 +154,7 @@ namespace GameEngine
                 // floats rather than being lost.
                 mRect.Width = (int)mWidth;
                 mRect.Height = (int)mHeight;
-                cGameEngine.SpriteBatch.Draw(mPulseGraphic, mRect, new Color(255, 255, 255, mTransparency));
+                cGameEngine.SpriteBatch.Draw(mPulseGraphic, mRect, new Color(255, 255, 255, (int)mTransparency));
             }
         }
 

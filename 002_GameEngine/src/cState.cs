@@ -3,6 +3,14 @@ using Microsoft.Xna.Framework;
 namespace GameEngine
 {
     /// <summary>
+    /// State ids that any state machine may use.
+    /// </summary>
+    public enum GENERIC_STATES
+    {
+        INITIAL
+    }
+
+    /// <summary>
     /// Basic state that is used for a state machine
     /// </summary>
     public class cState
