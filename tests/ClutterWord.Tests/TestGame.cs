@@ -18,9 +18,23 @@ namespace ClutterWord.Tests
         static readonly BlockingCollection<Action> mWork = new BlockingCollection<Action>();
         static Game1 mGame;
 
+        /// <summary>
+        /// The storage folder the game's container uses ("I Suck At Word Games Data").
+        /// </summary>
+        public static readonly string DataFolder = Path.Combine(StorageRoot, "I Suck At Word Games Data");
+
+        /// <summary>
+        /// What the game finds saved when it starts: music option 3 and one player's scores.
+        /// </summary>
+        public const int SeededMusicOption = 3;
+        public const string SeededPlayer = "Seeded Player";
+
         static TestGame()
         {
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", StorageRoot);
+            Directory.CreateDirectory(DataFolder);
+            File.WriteAllBytes(Path.Combine(DataFolder, "Options.cfg"), BitConverter.GetBytes(SeededMusicOption));
+            WriteScores(SeededPlayer, 450, 120, 5, "QUARTZ", 40, 10, 200);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Thread T = new Thread(() => { foreach (Action A in mWork.GetConsumingEnumerable()) A(); });
             T.IsBackground = true;
@@ -55,6 +69,25 @@ namespace ClutterWord.Tests
         }
 
         public static Game1 Game { get { return mGame; } }
+
+        /// <summary>
+        /// Writes HighScores.dat with one record as cPlayerScore.ScoresSave lays it out, and
+        /// HighScoresExtra.dat with the sum of its bytes.
+        /// </summary>
+        public static void WriteScores(string Tag, int Overall, int BestRound, int Rounds, string Longest, int Valid, int Invalid, int Characters)
+        {
+            MemoryStream MS = new MemoryStream();
+            BinaryWriter BW = new BinaryWriter(MS);
+            BW.Write(Tag.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(Tag));
+            BW.Write(Overall); BW.Write(BestRound); BW.Write(Rounds);
+            BW.Write(Longest.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(Longest));
+            BW.Write(Valid); BW.Write(Invalid); BW.Write(Characters);
+            byte[] Bytes = MS.ToArray();
+            long Sum = 0;
+            foreach (byte B in Bytes) Sum += B;
+            File.WriteAllBytes(Path.Combine(DataFolder, "HighScores.dat"), Bytes);
+            File.WriteAllBytes(Path.Combine(DataFolder, "HighScoresExtra.dat"), BitConverter.GetBytes(Sum));
+        }
 
         public static void Frames(int Count)
         {

@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GameEngine;
+using Xunit;
+
+namespace ClutterWord.Tests
+{
+    public class StartupTests
+    {
+        [Fact]
+        public void GameStartsThroughSplashToMenuWithEverythingLoaded()
+        {
+            TestGame.Run(() =>
+            {
+                TestGame.ToMenu();
+                Assert.True(Global.DoneLoadingStuff >= 3);
+                Assert.NotNull(Global.StorageDev);
+                Assert.Equal(TestGame.SeededMusicOption, Global.MusicOption);
+                Assert.True(Global.ValidWord("QUARTZ"));
+                cPlayerScore.ClearQueryList();
+                cPlayerScore.OrderPlayerAllByGamerTag();
+                cPlayerScore PS = cPlayerScore.GetFirstPlayer();
+                while (PS != null && PS.GamerTag != TestGame.SeededPlayer) PS = cPlayerScore.GetNextPlayer();
+                Assert.NotNull(PS);
+                Assert.Equal(450, PS.ScoreOverall);
+                Assert.Equal("QUARTZ", PS.WordLongest);
+            });
+        }
+
+        [Fact]
+        public void DictionaryAcceptsListedWordsInAnyCaseOnly()
+        {
+            TestGame.Run(() =>
+            {
+                TestGame.ToMenu();
+                Assert.True(Global.ValidWord("apple"));
+                Assert.True(Global.ValidWord("Apple"));
+                Assert.False(Global.ValidWord("XQZT"));
+                Assert.False(Global.ValidWord("AN"));
+            });
+        }
+
+        [Fact]
+        public void ChangedDictionaryClosesTheGame()
+        {
+            string Folder = Path.Combine(Path.GetTempPath(), "ClutterWordDictionary-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(Folder, "Content"));
+            string[] Words = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Content", "Dictionary.txt"));
+            Words[100] = Words[100].Substring(1) + "Z";
+            File.WriteAllLines(Path.Combine(Folder, "Content", "Dictionary.txt"), Words);
+
+            ProcessStartInfo PSI = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "ClutterWord.dll") + "\"");
+            PSI.WorkingDirectory = Folder;
+            PSI.RedirectStandardOutput = true;
+            PSI.Environment["XNA_STORAGE_ROOT"] = Folder;
+            using (Process P = Process.Start(PSI))
+            {
+                Assert.True(P.WaitForExit(60000), "the game did not close");
+                Assert.Contains("Dictionary corrupted", P.StandardOutput.ReadToEnd());
+            }
+        }
+    }
+}
