@@ -847,6 +847,7 @@ namespace ClutterWord
         public static void Copy(ref cPlayerScore PS_ToBeUpdated, cPlayerScore PS_ToCopyFrom)
         {
             PS_ToBeUpdated.GamerTag = PS_ToCopyFrom.GamerTag;
+            PS_ToBeUpdated.mPlayerScoreChanged = true;                          // force recalc
             // since we get highscores from everyone (player, host and everyone else) we will keep the higher of the either local or the
             // highscores received, with the ups being from the sender or highest score received
             if (PS_ToCopyFrom.ScoreOverall > PS_ToBeUpdated.ScoreOverall || (PS_ToBeUpdated.GamerTag == PS_ToCopyFrom.GamerTagThatSentScoreUpdate))

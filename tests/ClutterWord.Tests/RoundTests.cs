@@ -20,10 +20,7 @@ namespace ClutterWord.Tests
         /// </summary>
         internal static cForm_GameBoard StartSinglePlayerRound()
         {
-            TestGame.ToMenu();
-            while (cGameEngine.FormManager.CurrentForm.ButtonSelectedIndex != 1)
-                TestGame.Press(I => I.MenuJustPressedDown = true);
-            TestGame.Press(I => I.MenuJustPressedA = true);
+            TestGame.ChooseMenuButton(1);
             TestGame.FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "GameBoard" && !cGameEngine.FormManager.TransitionInProgress);
             cForm_GameBoard Form = (cForm_GameBoard)cGameEngine.FormManager.CurrentForm;
             Assert.True(Form.Time.TotalSeconds > 121 && Form.Time.TotalSeconds <= 123);

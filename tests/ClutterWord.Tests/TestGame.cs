@@ -24,17 +24,18 @@ namespace ClutterWord.Tests
         public static readonly string DataFolder = Path.Combine(StorageRoot, "I Suck At Word Games Data");
 
         /// <summary>
-        /// What the game finds saved when it starts: music option 3 and one player's scores.
+        /// What the game finds saved when it starts: music option 3 and two players' scores.
         /// </summary>
         public const int SeededMusicOption = 3;
         public const string SeededPlayer = "Seeded Player";
+        public const string OtherPlayer = "Another Player";
 
         static TestGame()
         {
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", StorageRoot);
             Directory.CreateDirectory(DataFolder);
             File.WriteAllBytes(Path.Combine(DataFolder, "Options.cfg"), BitConverter.GetBytes(SeededMusicOption));
-            WriteScores(SeededPlayer, 450, 120, 5, "QUARTZ", 40, 10, 200);
+            WriteScores((SeededPlayer, 450, 120, 5, "QUARTZ", 40, 10, 200), (OtherPlayer, 300, 150, 2, "ZOO", 50, 1, 160));
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Thread T = new Thread(() => { foreach (Action A in mWork.GetConsumingEnumerable()) A(); });
             T.IsBackground = true;
@@ -71,17 +72,20 @@ namespace ClutterWord.Tests
         public static Game1 Game { get { return mGame; } }
 
         /// <summary>
-        /// Writes HighScores.dat with one record as cPlayerScore.ScoresSave lays it out, and
+        /// Writes HighScores.dat with the records as cPlayerScore.ScoresSave lays them out, and
         /// HighScoresExtra.dat with the sum of its bytes.
         /// </summary>
-        public static void WriteScores(string Tag, int Overall, int BestRound, int Rounds, string Longest, int Valid, int Invalid, int Characters)
+        public static void WriteScores(params (string Tag, int Overall, int BestRound, int Rounds, string Longest, int Valid, int Invalid, int Characters)[] Records)
         {
             MemoryStream MS = new MemoryStream();
             BinaryWriter BW = new BinaryWriter(MS);
-            BW.Write(Tag.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(Tag));
-            BW.Write(Overall); BW.Write(BestRound); BW.Write(Rounds);
-            BW.Write(Longest.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(Longest));
-            BW.Write(Valid); BW.Write(Invalid); BW.Write(Characters);
+            foreach (var R in Records)
+            {
+                BW.Write(R.Tag.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(R.Tag));
+                BW.Write(R.Overall); BW.Write(R.BestRound); BW.Write(R.Rounds);
+                BW.Write(R.Longest.Length); BW.Write(System.Text.Encoding.ASCII.GetBytes(R.Longest));
+                BW.Write(R.Valid); BW.Write(R.Invalid); BW.Write(R.Characters);
+            }
             byte[] Bytes = MS.ToArray();
             long Sum = 0;
             foreach (byte B in Bytes) Sum += B;
@@ -110,6 +114,20 @@ namespace ClutterWord.Tests
         {
             FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "Menu" && !cGameEngine.FormManager.TransitionInProgress
                 && cGameEngine.FormManager.CurrentForm.Buttons.TrueForAll(B => B.Enabled), 3000);
+        }
+
+        /// <summary>
+        /// From the menu: Up or Down to the button, then A.
+        /// </summary>
+        public static void ChooseMenuButton(int Index)
+        {
+            ToMenu();
+            while (cGameEngine.FormManager.CurrentForm.ButtonSelectedIndex != Index)
+            {
+                bool Down = cGameEngine.FormManager.CurrentForm.ButtonSelectedIndex < Index;
+                Press(I => { I.MenuJustPressedDown = Down; I.MenuJustPressedUp = !Down; });
+            }
+            Press(I => I.MenuJustPressedA = true);
         }
 
         /// <summary>
