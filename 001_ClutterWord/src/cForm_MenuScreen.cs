@@ -249,6 +249,7 @@ namespace ClutterWord
         private void Button_Exit()
         {
             Global.PlayerIndexActive = cGameEngine.InputManager.MenuPlayerIndexThatPressedButton;
+            Global.SetSignedInPlayer(cGameEngine.InputManager.MenuPlayerIndexThatPressedButton);
             // Trial players see the purchase offer before exiting.
             if (Guide.IsTrialMode)
             {

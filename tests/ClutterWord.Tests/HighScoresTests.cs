@@ -56,6 +56,11 @@ namespace ClutterWord.Tests
                 // The stand-in profile has no friends, so the filter stays off.
                 Pad(I => I.ButtonJustPressedY);
                 Assert.False(cPlayerScore.FriendFilterOn);
+                // Start opens the options pop-up here too; A resumes.
+                TestGame.Press(I => { I.MenuJustPressedStart = true; I.ButtonJustPressedStart[(int)Global.PlayerIndexActive] = true; });
+                Assert.IsType<cForm_OptionsPopUp_NotOnGameBoard>(cGameEngine.FormManager.CurrentForm.mPopup);
+                Pad(I => I.ButtonJustPressedA);
+                Assert.False(cGameEngine.FormManager.CurrentForm.PopUpIsShowing);
 
                 Pad(I => I.ButtonJustPressedBack);
                 TestGame.FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "Menu", 5);

@@ -1,0 +1,181 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using GameEngine;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+namespace ClutterWord.Tests
+{
+    public class MenuTests
+    {
+        static cForm Current { get { return cGameEngine.FormManager.CurrentForm; } }
+
+        /// <summary>
+        /// A pad button as the input manager reports it: for any pad and for the active one.
+        /// </summary>
+        static void Button(Func<cInputManager, bool[]> PerPad, Action<cInputManager> Menu)
+        {
+            TestGame.Press(I => { PerPad(I)[(int)Global.PlayerIndexActive] = true; Menu(I); I.MenuAnyButtonPressed = true; });
+        }
+        static void A() { Button(I => I.ButtonJustPressedA, I => I.MenuJustPressedA = true); }
+        static void B() { Button(I => I.ButtonJustPressedB, I => I.MenuJustPressedB = true); }
+        static void X() { Button(I => I.ButtonJustPressedX, I => I.MenuJustPressedX = true); }
+        static void Start() { Button(I => I.ButtonJustPressedStart, I => I.MenuJustPressedStart = true); }
+
+        /// <summary>
+        /// Counts what the marketplace stand-in is asked, as written to the trace.
+        /// </summary>
+        class MarketplaceCalls : TraceListener
+        {
+            public int Count;
+            public override void Write(string Message) { }
+            public override void WriteLine(string Message) { if (Message.StartsWith("Marketplace")) Count++; }
+        }
+
+        static void WithMarketplace(Action<MarketplaceCalls> Test)
+        {
+            MarketplaceCalls Calls = new MarketplaceCalls();
+            Trace.Listeners.Add(Calls);
+            try { TestGame.Run(() => Test(Calls)); }
+            finally { Trace.Listeners.Remove(Calls); }
+        }
+
+        [Fact]
+        public void OptionsPopUpCyclesTheMusicOptionAndResumes()
+        {
+            TestGame.Run(() =>
+            {
+                TestGame.ToMenu();
+                Start();
+                Assert.IsType<cForm_OptionsPopUp_NotOnGameBoard>(Current.mPopup);
+                int Option = Global.MusicOption;
+                X();
+                Assert.Equal((Option + 1) % 5, Global.MusicOption);
+                for (int i = 0; i < 4; i++) X();
+                Assert.Equal(Option, Global.MusicOption);
+                A();
+                Assert.False(Current.PopUpIsShowing);
+            });
+        }
+
+        [Fact]
+        public void PausePopUpOnTheBoardQuitsToTheMenu()
+        {
+            TestGame.Run(() =>
+            {
+                RoundTests.StartSinglePlayerRound();
+                Start();
+                Assert.IsType<cForm_OptionsPopUp>(Current.mPopup);
+                Assert.False(Current.mPopup.Buttons[1].Visible);     // invite: multiplayer only
+                B();
+                TestGame.FramesUntil(() => Current.Name == "Menu" && !cGameEngine.FormManager.TransitionInProgress, 100);
+                Assert.False(Current.PopUpIsShowing);
+            });
+        }
+
+        [Fact]
+        public void WhatTheAdOpensAndAnyButtonClosesIt()
+        {
+            TestGame.Run(() =>
+            {
+                TestGame.ChooseMenuButton(3);
+                Assert.IsType<cPopUp_WhatTheAd>(Current.mPopup);
+                B();
+                Assert.False(Current.PopUpIsShowing);
+            });
+        }
+
+        [Fact]
+        public void InTrialThePurchaseButtonAsksTheMarketplaceAndStaysUnpaid()
+        {
+            WithMarketplace(Calls =>
+            {
+                TestGame.ToMenu();
+                TestGame.Frames(400);       // the button shows once the intro is over
+                Assert.True(Guide.IsTrialMode);
+                X();
+                Assert.Equal(1, Calls.Count);
+                Assert.True(Guide.IsTrialMode);
+            });
+        }
+
+        [Fact]
+        public void InTrialMultiplayerOffersThePurchase()
+        {
+            WithMarketplace(Calls =>
+            {
+                TestGame.ChooseMenuButton(0);
+                Assert.IsType<cPopUp_Multiplayer>(Current.mPopup);
+                A();                                                // Public game
+                Assert.IsType<cForm_Purchase>(Current.mPopup);
+                X();
+                Assert.Equal(1, Calls.Count);
+                Assert.IsType<cForm_Purchase>(Current.mPopup);      // still in trial
+                B();
+                Assert.False(Current.PopUpIsShowing);
+            });
+        }
+
+        [Fact]
+        public void InTrialExitOffersThePurchaseThenLeaves()
+        {
+            WithMarketplace(Calls =>
+            {
+                TestGame.ChooseMenuButton(4);
+                Assert.IsType<cPopUp_PurchaseWhileExiting>(Current.mPopup);
+                B();
+                Assert.False(Current.PopUpIsShowing);
+                TestGame.Press(I => I.MenuJustPressedA = true);
+                X();
+                Assert.Equal(1, Calls.Count);
+                A();
+                TestGame.FramesUntil(() => Current.Name == "Exit", 60);
+                BackToMenu();
+            });
+        }
+
+        [Fact]
+        public void PaidExitGoesStraightToTheExitScreen()
+        {
+            TestGame.Run(() =>
+            {
+                Guide.IsTrialMode = false;
+                try
+                {
+                    TestGame.ChooseMenuButton(4);
+                    TestGame.FramesUntil(() => Current.Name == "Exit", 2);
+                    Assert.True(File.Exists(Path.Combine(TestGame.DataFolder, "Options.cfg")));
+                }
+                finally { Guide.IsTrialMode = true; }
+                BackToMenu();
+            });
+        }
+
+        /// <summary>
+        /// The exit screen asks the game to exit, which stepping frames by hand never does.
+        /// </summary>
+        static void BackToMenu()
+        {
+            TestGame.FramesUntil(() => !cGameEngine.FormManager.TransitionInProgress, 60);
+            cGameEngine.FormManager.TransitionToNewForm("Menu", cFormManager.FORM_TRANSITIONS.Instant);
+            TestGame.ToMenu();
+        }
+
+        [Fact]
+        public void SigningOutDuringARoundReturnsToTheMenu()
+        {
+            TestGame.Run(() =>
+            {
+                RoundTests.StartSinglePlayerRound();
+                SignedInGamer.SignOut();
+                try
+                {
+                    TestGame.FramesUntil(() => Current.Name == "Menu", 3);
+                    Assert.Null(Global.SIG);
+                }
+                finally { SignedInGamer.SignIn(); }
+            });
+        }
+    }
+}
