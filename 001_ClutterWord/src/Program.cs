@@ -18,10 +18,11 @@ namespace ClutterWord
             // Any exception out of the game loop opens a second game that shows the error.
             try
             {
-                using (Game1 game = new Game1())
-                {
-                    game.Run();
-                }
+                // Disposed only after a clean run: disposing shuts the window system down and
+                // unloads the graphics library that the crash game below still needs.
+                Game1 game = new Game1();
+                game.Run();
+                game.Dispose();
             }
             catch (Exception e)
             {

@@ -61,5 +61,29 @@ namespace ClutterWord.Tests
                 Assert.Contains("Dictionary corrupted", P.StandardOutput.ReadToEnd());
             }
         }
+    
+        [Fact]
+        public void AnExceptionOutOfTheGameOpensTheCrashScreen()
+        {
+            // A copy of the game without one of its textures: loading it fails.
+            string Folder = Path.Combine(Path.GetTempPath(), "ClutterWordCrash-" + Guid.NewGuid());
+            foreach (string File in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+            {
+                string Target = Path.Combine(Folder, Path.GetRelativePath(AppContext.BaseDirectory, File));
+                Directory.CreateDirectory(Path.GetDirectoryName(Target));
+                System.IO.File.Copy(File, Target);
+            }
+            System.IO.File.Delete(Path.Combine(Folder, "Content", "Forms", "MainGameScreen.png"));
+
+            ProcessStartInfo PSI = new ProcessStartInfo("dotnet", "ClutterWord.dll");
+            PSI.WorkingDirectory = Folder;
+            PSI.Environment["XNA_STORAGE_ROOT"] = Folder;
+            using (Process P = Process.Start(PSI))
+            {
+                // The crash screen stays up until a pad button is pressed.
+                Assert.False(P.WaitForExit(8000), "the game ended with code " + (P.HasExited ? P.ExitCode : 0));
+                P.Kill();
+            }
+        }
     }
 }
