@@ -100,6 +100,7 @@ namespace ClutterWord
             if (Global.SIG != null && Global.SIG.IsSignedInToLive && Global.SIG.Privileges.AllowOnlineSessions)
             {
                 Global.SIG.Presence.PresenceMode = (GamerPresenceMode)45;
+                Global.SinglePlayer = false;
                 Guide.ShowGameInvite(Global.PlayerIndexActive, null);
                 Global.Network.CloseSession();
                 Global.Network = new cNetworkSimple();

@@ -63,10 +63,10 @@ namespace GameEngine.Network
                 mNetworkSessionProperties = SessionProperties;
                 mNetworkHooks = NetworkHooks;
                 System.Threading.Thread FindSessions = new System.Threading.Thread(LoadNetworkSessions);
-                FindSessions.Start();
-                // Set after Start(), so the worker thread can reach NetworkSessionsLoaded before
-                // this line runs and get overwritten back to CheckingForGamesInProgress.
+                // Set before Start(), so the worker thread's NetworkSessionsLoaded is not
+                // overwritten.
                 mNetworkState = NETWORD_STATE.CheckingForGamesInProgress;
+                FindSessions.Start();
             }
         }
 
@@ -299,7 +299,7 @@ namespace GameEngine.Network
                 }
                 catch (System.Exception e)
                 {
-                    mNetworkHooks.NetworkError(e, NETWORK_ERROR_LOCATION.ErrorOnFindSessions);
+                    mNetworkHooks.NetworkError(e, NETWORK_ERROR_LOCATION.AVAILABLE_GAMES_FIND);
                 }
                 finally
                 {
