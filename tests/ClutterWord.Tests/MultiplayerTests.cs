@@ -70,6 +70,7 @@ namespace ClutterWord.Tests
             Paid(() =>
             {
                 TestGame.ChooseMenuButton(0);
+                TestGame.Press(I => I.MenuJustPressedUp = true);
                 A();                                                // Public game
                 TestGame.FramesUntil(() => Current.Name == "GameBoard" && !cGameEngine.FormManager.TransitionInProgress, 400);
                 Assert.True(Global.Network.IsHost);
