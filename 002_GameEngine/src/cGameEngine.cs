@@ -428,8 +428,8 @@ namespace GameEngine
             mPaused = !mPaused;
         }
         /// <summary>
-        /// While paused, forms, bullets and enemies freeze and the unpaused clock stops, but input
-        /// is still polled so the game can be unpaused.
+        /// While paused, forms, bullets, enemies and the music player freeze and the unpaused clock
+        /// stops, but input is still polled so the game can be unpaused.
         /// </summary>
         public static void Update( GameTime time )
         {
@@ -440,6 +440,7 @@ namespace GameEngine
                 FormManager.Update( time );
                 EnemyBulletsUpdate();
                 EnemiesUpdate();
+                MusicPlayer.Update();
             }
             InputManager.Update();
         }

@@ -32,7 +32,7 @@ namespace GameEngine
         /// <summary>
         /// Stops the cue now playing and every queued cue after it, then returns to idle. Cues
         /// before mCurrentIndex have already finished, so they are skipped. The list is cleared
-        /// only when the index points at a real cue.
+        /// too, so a phrase still being built is dropped as well.
         /// </summary>
         public void StopPhrase()
         {
@@ -44,8 +44,8 @@ namespace GameEngine
                     cSoundDef sd = mSounds[i];
                     sd.SoundCue.Stop(AudioStopOptions.Immediate);     
                 }
-                mSounds.Clear();
             }
+            mSounds.Clear();
             mCurrentIndex = -2;
 
         }
