@@ -1,5 +1,5 @@
 using System;
-using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using GameEngine;
 using Microsoft.Xna.Framework.GamerServices;
@@ -24,21 +24,11 @@ namespace ClutterWord.Tests
         static void Start() { Button(I => I.ButtonJustPressedStart, I => I.MenuJustPressedStart = true); }
 
         /// <summary>
-        /// Counts what the marketplace stand-in is asked, as written to the trace.
+        /// Runs the test on the game and counts what the marketplace stand-in was asked.
         /// </summary>
-        class MarketplaceCalls : TraceListener
+        static int MarketplaceCalls(Action Test)
         {
-            public int Count;
-            public override void Write(string Message) { }
-            public override void WriteLine(string Message) { if (Message.StartsWith("Marketplace")) Count++; }
-        }
-
-        static void WithMarketplace(Action<MarketplaceCalls> Test)
-        {
-            MarketplaceCalls Calls = new MarketplaceCalls();
-            Trace.Listeners.Add(Calls);
-            try { TestGame.Run(() => Test(Calls)); }
-            finally { Trace.Listeners.Remove(Calls); }
+            return TestGame.Traced(() => TestGame.Run(Test)).Count(L => L.StartsWith("Marketplace"));
         }
 
         [Fact]
@@ -89,38 +79,35 @@ namespace ClutterWord.Tests
         [Fact]
         public void InTrialThePurchaseButtonAsksTheMarketplaceAndStaysUnpaid()
         {
-            WithMarketplace(Calls =>
+            Assert.Equal(1, MarketplaceCalls(() =>
             {
                 TestGame.ToMenu();
                 TestGame.Frames(400);       // the button shows once the intro is over
-                Assert.True(Guide.IsTrialMode);
                 X();
-                Assert.Equal(1, Calls.Count);
                 Assert.True(Guide.IsTrialMode);
-            });
+            }));
         }
 
         [Fact]
         public void InTrialMultiplayerOffersThePurchase()
         {
-            WithMarketplace(Calls =>
+            Assert.Equal(1, MarketplaceCalls(() =>
             {
                 TestGame.ChooseMenuButton(0);
                 Assert.IsType<cPopUp_Multiplayer>(Current.mPopup);
-                A();                                                // Public game
+                A();                                                // a game: public or private
                 Assert.IsType<cForm_Purchase>(Current.mPopup);
                 X();
-                Assert.Equal(1, Calls.Count);
                 Assert.IsType<cForm_Purchase>(Current.mPopup);      // still in trial
                 B();
                 Assert.False(Current.PopUpIsShowing);
-            });
+            }));
         }
 
         [Fact]
         public void InTrialExitOffersThePurchaseThenLeaves()
         {
-            WithMarketplace(Calls =>
+            Assert.Equal(1, MarketplaceCalls(() =>
             {
                 TestGame.ChooseMenuButton(4);
                 Assert.IsType<cPopUp_PurchaseWhileExiting>(Current.mPopup);
@@ -128,11 +115,10 @@ namespace ClutterWord.Tests
                 Assert.False(Current.PopUpIsShowing);
                 TestGame.Press(I => I.MenuJustPressedA = true);
                 X();
-                Assert.Equal(1, Calls.Count);
                 A();
                 TestGame.FramesUntil(() => Current.Name == "Exit", 60);
                 BackToMenu();
-            });
+            }));
         }
 
         [Fact]

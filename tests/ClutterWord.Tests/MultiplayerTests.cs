@@ -1,5 +1,5 @@
 using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameEngine;
@@ -197,30 +197,14 @@ namespace ClutterWord.Tests
         public void OnlyTheOlderSideIsToldToUpgrade()
         {
             Version Mine = Global.GetVersion();
-            foreach (var Case in new[] { (Mine.Major + 1, true), (Mine.Major, false), (Mine.Major - 1, false) })
+            foreach (var Case in new[] { (Mine.Major + 1, 1), (Mine.Major, 0), (Mine.Major - 1, 0) })
             {
-                int Shown = 0;
-                ConsoleWatch(Line => { if (Line.StartsWith("Game Versions don't match!")) Shown++; }, () =>
-                    TestGame.Run(() => cPacketProcessor.ProcessPacket(From(new NetworkGamer("Peer"), 0, W =>
-                    {
-                        W.Write(Case.Item1); W.Write(Mine.Minor); W.Write(Mine.Build); W.Write(Mine.Revision);
-                    }))));
-                Assert.Equal(Case.Item2 ? 1 : 0, Shown);
+                List<string> Lines = TestGame.Traced(() => TestGame.Run(() => cPacketProcessor.ProcessPacket(From(new NetworkGamer("Peer"), 0, W =>
+                {
+                    W.Write(Case.Item1); W.Write(Mine.Minor); W.Write(Mine.Build); W.Write(Mine.Revision);
+                }))));
+                Assert.Equal(Case.Item2, Lines.Count(L => L.StartsWith("Game Versions don't match!")));
             }
-        }
-
-        class Watch : TraceListener
-        {
-            public Action<string> Line;
-            public override void Write(string Message) { }
-            public override void WriteLine(string Message) { Line(Message); }
-        }
-
-        static void ConsoleWatch(Action<string> Line, Action Test)
-        {
-            Watch W = new Watch { Line = Line };
-            Trace.Listeners.Add(W);
-            try { Test(); } finally { Trace.Listeners.Remove(W); }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -70,6 +71,26 @@ namespace ClutterWord.Tests
         }
 
         public static Game1 Game { get { return mGame; } }
+
+        /// <summary>
+        /// The lines written to the trace (the stand-ins' message boxes and marketplace) while
+        /// the action runs.
+        /// </summary>
+        public static List<string> Traced(Action Action)
+        {
+            Lines Listener = new Lines();
+            System.Diagnostics.Trace.Listeners.Add(Listener);
+            try { Action(); }
+            finally { System.Diagnostics.Trace.Listeners.Remove(Listener); }
+            return Listener.Written;
+        }
+
+        class Lines : System.Diagnostics.TraceListener
+        {
+            public readonly List<string> Written = new List<string>();
+            public override void Write(string Message) { }
+            public override void WriteLine(string Message) { lock (Written) Written.Add(Message); }
+        }
 
         /// <summary>
         /// Writes HighScores.dat with the records as cPlayerScore.ScoresSave lays them out, and
