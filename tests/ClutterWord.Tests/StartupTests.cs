@@ -60,6 +60,7 @@ namespace ClutterWord.Tests
                 Assert.True(P.WaitForExit(60000), "the game did not close");
                 Assert.Contains("Dictionary corrupted", P.StandardOutput.ReadToEnd());
             }
+            Directory.Delete(Folder, true);
         }
     
         [Fact]
@@ -83,7 +84,9 @@ namespace ClutterWord.Tests
                 // The crash screen stays up until a pad button is pressed.
                 Assert.False(P.WaitForExit(8000), "the game ended with code " + (P.HasExited ? P.ExitCode : 0));
                 P.Kill();
+                P.WaitForExit();
             }
+            Directory.Delete(Folder, true);
         }
     }
 }
