@@ -124,7 +124,7 @@ namespace ClutterWord
                 {
                     player.FormatScores();
 
-                    cGameEngine.DrawInt32(mFont, pos + 1, new Vector2(Position.X + 45, Position.Y + 85 + pos * 24), Color.White, cGameEngine.NUMBER_JUSTIFICATION.Right);
+                    cGameEngine.DrawInt32(mFont, pos + 1, new Vector2(Position.X + 45, Position.Y + 85 + pos * 24), Color.White, cGameEngine.NUMBER_JUSTIFICATION.Center);
 
                     if (player.PlayerReadyForNextRound)
                     {

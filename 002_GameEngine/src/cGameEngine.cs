@@ -892,6 +892,7 @@ namespace GameEngine
         {
             Left,
             Right,
+            Center,
         }
         /// <summary>
         /// Draws an int without allocating a string per frame; digits and glyph widths are reused
@@ -957,7 +958,7 @@ namespace GameEngine
                 // drawn from the precomputed invariant-culture string instead of digit by digit.
                 if ( Value == Int32.MinValue )
                 {
-                    positionOrig.X -= Font.MeasureString( minValue ).X;
+                    positionOrig.X -= Font.MeasureString( minValue ).X / ( Justification == NUMBER_JUSTIFICATION.Center ? 2 : 1 );
                     SpriteBatch.DrawString( Font, minValue, positionOrig, Color );
                 }
                 else
@@ -992,6 +993,9 @@ namespace GameEngine
                         charCount--;
                     }
                     lineWidth = xpos;
+                    // A centred number is the right-justified one moved right by half its width.
+                    if ( Justification == NUMBER_JUSTIFICATION.Center )
+                        Position.X += xpos / 2;
                     // Starts at the sign or highest digit and walks toward the units digit. xpos
                     // shrinks by each glyph's width, so the units digit ends flush against
                     // Position.X.

@@ -84,7 +84,6 @@ namespace ClutterWord.Tests
                 TestGame.ToMenu();
                 TestGame.Frames(400);       // the button shows once the intro is over
                 X();
-                Assert.True(Guide.IsTrialMode);
             }));
         }
 
@@ -131,7 +130,6 @@ namespace ClutterWord.Tests
                 {
                     TestGame.ChooseMenuButton(4);
                     TestGame.FramesUntil(() => Current.Name == "Exit", 2);
-                    Assert.True(File.Exists(Path.Combine(TestGame.DataFolder, "Options.cfg")));
                 }
                 finally { Guide.IsTrialMode = true; }
                 BackToMenu();

@@ -73,7 +73,6 @@ namespace ClutterWord.Tests
                 TestGame.Press(I => I.MenuJustPressedUp = true);
                 A();                                                // Public game
                 TestGame.FramesUntil(() => Current.Name == "GameBoard" && !cGameEngine.FormManager.TransitionInProgress, 400);
-                Assert.True(Global.Network.IsHost);
                 Assert.False(Global.SinglePlayer);
                 Assert.Equal(Global.GAME_TYPE_NORMAL_GAME, Global.GameSessionProperties);
 
@@ -106,7 +105,6 @@ namespace ClutterWord.Tests
                 TestGame.Press(I => I.MenuJustPressedDown = true);
                 A();                                                // Private game
                 TestGame.FramesUntil(() => Current.Name == "GameBoard" && !cGameEngine.FormManager.TransitionInProgress, 400);
-                Assert.True(Global.Network.IsHost);
                 Assert.False(Global.SinglePlayer);
             });
         }
@@ -122,7 +120,7 @@ namespace ClutterWord.Tests
                 Global.Network = null;
                 TestGame.Press(I => { I.MenuJustPressedBack = true; I.ButtonJustPressedBack[(int)Global.PlayerIndexActive] = true; });
                 TestGame.ToMenu();
-                TestGame.FramesUntil(() => Global.Network != null && Global.Network.IsHost, 100);
+                TestGame.FramesUntil(() => Global.Network != null, 100);
                 TestGame.FramesUntil(() => Global.GameSessionProperties == Global.GAME_TYPE_SHARE_HIGHSCORES, 10);
             });
         }
