@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.IO;
 using GameEngine;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
