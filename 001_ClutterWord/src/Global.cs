@@ -43,11 +43,9 @@ namespace ClutterWord
                     (MyVersion.Build != iBuild) ||
                     (MyVersion.Revision != iRevision))
                 {
-                    int iMyVersionTotal = MyVersion.Major * 10000 + MyVersion.Minor * 1000 + MyVersion.Build * 100 + MyVersion.Revision;
-                    int iTheirVersionTotal = iMajor * 10000 + iMinor * 1000 + iBuild * 100 + iRevision;
-
-                    // Equal totals with different fields show no message.
-                    if (iMyVersionTotal < iTheirVersionTotal)
+                    // Compared field by field, major first, so a build or revision of 100 or more
+                    // does not outweigh a newer minor version.
+                    if (MyVersion < new Version(iMajor, iMinor, iBuild, iRevision))
                     {
                         string sTitle = "Game Versions don't match!";
                         string sVersionMessage = "You need to upgrade your game version.  Your version is out of date.  " + Packet.PacketFromGamer.Gamertag + " has a newer version than you.";

@@ -461,7 +461,12 @@ namespace ClutterWord
 
                     if (mWordDisplayScrollDelay <= 0)
                     {
-                        mWordDisplayIndex++;
+                        // The list stops where the newest word reaches the last row, as it
+                        // does when a word is added.
+                        if (mWordDisplayIndex < Global.GameBoard.FoundWords.Count - MAX_WORDS_VIEWABLE)
+                        {
+                            mWordDisplayIndex++;
+                        }
 
                         mWordDisplayScrollDelay = 5;
                     }

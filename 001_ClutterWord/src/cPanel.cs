@@ -25,6 +25,11 @@ namespace ClutterWord
             get { return mPanelManager; }
         }
         public bool ShowSortingIcon = true;
+        /// <summary>
+        /// Held by a panel's sort thread for the whole sort, so sorts run one at a time and each
+        /// reads the column chosen last; the one that ends last matches the highlighted column.
+        /// </summary>
+        protected object mSortSection = new object();
 
 
         public cPanel(Texture2D Background)

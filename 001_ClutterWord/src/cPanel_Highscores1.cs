@@ -81,24 +81,27 @@ namespace ClutterWord
 
         void SortThread()
         {
-            switch (mSortOption)
+            lock (mSortSection)
             {
-                case SORT_BY_GAMERTAG:
-                    cPlayerScore.OrderPlayerAllByGamerTag();
-                    break;
-                case SORT_BY_OVERALLSCORE :
-                    cPlayerScore.OrderPlayerAllByScoreOverall();
-                    break;
-                case SORT_BY_ROUND_SCORE :
-                    cPlayerScore.OrderPlayerAllByRoundScore();
-                    break;
-                case SORT_BY_ROUNDS_PLAYED :
-                    cPlayerScore.OrderPlayerAllByRoundsPlayed();
-                    break;
-            }
+                switch (mSortOption)
+                {
+                    case SORT_BY_GAMERTAG:
+                        cPlayerScore.OrderPlayerAllByGamerTag();
+                        break;
+                    case SORT_BY_OVERALLSCORE :
+                        cPlayerScore.OrderPlayerAllByScoreOverall();
+                        break;
+                    case SORT_BY_ROUND_SCORE :
+                        cPlayerScore.OrderPlayerAllByRoundScore();
+                        break;
+                    case SORT_BY_ROUNDS_PLAYED :
+                        cPlayerScore.OrderPlayerAllByRoundsPlayed();
+                        break;
+                }
 
-            // Read after the sort, so it reflects the current filter and order.
-            mQueryCount = cPlayerScore.GetQueryCount();
+                // Read after the sort, so it reflects the current filter and order.
+                mQueryCount = cPlayerScore.GetQueryCount();
+            }
         }
 
         public override void Update()
@@ -159,11 +162,11 @@ namespace ClutterWord
                 t.Start();
             }
 
-            // For example, with 25 rows the cap is 16. With 18 rows or fewer scrolling is turned
+            // For example, with 25 rows the cap is 7. With 18 rows or fewer scrolling is turned
             // off.
-            if (mStartIndex > mQueryCount - 9 && mQueryCount > 9)
+            if (mStartIndex > mQueryCount - 18 && mQueryCount > 18)
             {
-                mStartIndex = mQueryCount - 9;
+                mStartIndex = mQueryCount - 18;
             }
             else if(mStartIndex < 0 || mQueryCount <= 18)
             {

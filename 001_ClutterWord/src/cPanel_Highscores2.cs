@@ -102,27 +102,30 @@ namespace ClutterWord
         /// </summary>
         void SortThread()
         {
-            switch (mSortOption)
+            lock (mSortSection)
             {
-                case SORT_BY_GAMERTAG:
-                    cPlayerScore.OrderPlayerAllByGamerTag();
-                    break;
-                case SORT_BY_LONGEST_WORD:
-                    cPlayerScore.OrderPlayerAllByLongestWord();
-                    break;
-                case SORT_BY_VALID_WORDS:
-                    cPlayerScore.OrderPlayerAllByValidWords();
-                    break;
-                case SORT_BY_INVALID_WORDS:
-                    cPlayerScore.OrderPlayerAllByInvalidWords();
-                    break;
-                case SORT_BY_VALID_WORDS_PERCENT:
-                    cPlayerScore.OrderPlayerAllByValidWordsPercent();
-                    break;
-            }
+                switch (mSortOption)
+                {
+                    case SORT_BY_GAMERTAG:
+                        cPlayerScore.OrderPlayerAllByGamerTag();
+                        break;
+                    case SORT_BY_LONGEST_WORD:
+                        cPlayerScore.OrderPlayerAllByLongestWord();
+                        break;
+                    case SORT_BY_VALID_WORDS:
+                        cPlayerScore.OrderPlayerAllByValidWords();
+                        break;
+                    case SORT_BY_INVALID_WORDS:
+                        cPlayerScore.OrderPlayerAllByInvalidWords();
+                        break;
+                    case SORT_BY_VALID_WORDS_PERCENT:
+                        cPlayerScore.OrderPlayerAllByValidWordsPercent();
+                        break;
+                }
 
-            // Runs after the sort, so the count always matches the order that was just produced.
-            mQueryCount = cPlayerScore.GetQueryCount();
+                // Runs after the sort, so the count always matches the order that was just produced.
+                mQueryCount = cPlayerScore.GetQueryCount();
+            }
         }
 
         public override void Update()
@@ -186,11 +189,11 @@ namespace ClutterWord
                 t.Start();
             }
 
-            // For example, with 30 rows the index is capped at 21. With 18 rows or fewer
+            // For example, with 30 rows the index is capped at 12. With 18 rows or fewer
             // everything fits on one screen, so the index is forced back to 0.
-            if (mStartIndex > mQueryCount - 9 && mQueryCount > 9)
+            if (mStartIndex > mQueryCount - 18 && mQueryCount > 18)
             {
-                mStartIndex = mQueryCount - 9;
+                mStartIndex = mQueryCount - 18;
             }
             else if(mStartIndex < 0 || mQueryCount <= 18)
             {

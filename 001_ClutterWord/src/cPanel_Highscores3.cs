@@ -74,22 +74,25 @@ namespace ClutterWord
         /// </summary>
         private void SortThread()
         {
-            switch (mSortOption)
+            lock (mSortSection)
             {
-                case SORT_BY_GAMERTAG:
-                    cPlayerScore.OrderPlayerAllByGamerTag();
-                    break;
-                case SORT_BY_AVERAGE_SCORE_PER_GAME:
-                    cPlayerScore.OrderPlayerAllByAverageScorePerGame();
-                    break;
-                case SORT_BY_AVERAGE_WORD_LENGTH:
-                    cPlayerScore.OrderPlayerAllByAverageWordLength();
-                    break;
-                case SORT_BY_AVERAGE_POINTS_PER_WORD:
-                    cPlayerScore.OrderPlayerAllByAveragePointsPerWord();
-                    break;
+                switch (mSortOption)
+                {
+                    case SORT_BY_GAMERTAG:
+                        cPlayerScore.OrderPlayerAllByGamerTag();
+                        break;
+                    case SORT_BY_AVERAGE_SCORE_PER_GAME:
+                        cPlayerScore.OrderPlayerAllByAverageScorePerGame();
+                        break;
+                    case SORT_BY_AVERAGE_WORD_LENGTH:
+                        cPlayerScore.OrderPlayerAllByAverageWordLength();
+                        break;
+                    case SORT_BY_AVERAGE_POINTS_PER_WORD:
+                        cPlayerScore.OrderPlayerAllByAveragePointsPerWord();
+                        break;
+                }
+                mQueryCount = cPlayerScore.GetQueryCount();
             }
-            mQueryCount = cPlayerScore.GetQueryCount();
         }
 
         public override void Update()
@@ -134,12 +137,12 @@ namespace ClutterWord
                 t.Start();
             }
 
-            // With more than 9 rows, scrolling stops once 9 rows remain visible. For example, with
-            // 30 rows the top index can go no higher than 21. When the count is 18 or fewer, the
+            // With more than 18 rows, scrolling stops at the last full page. For example, with 30
+            // rows the top index can go no higher than 12. When the count is 18 or fewer, the
             // table is pinned to the top, because 18 rows fill the page.
-            if (mStartIndex > mQueryCount - 9 && mQueryCount > 9)
+            if (mStartIndex > mQueryCount - 18 && mQueryCount > 18)
             {
-                mStartIndex = mQueryCount - 9;
+                mStartIndex = mQueryCount - 18;
             }
             else if (mStartIndex < 0 || mQueryCount <= 18)
             {

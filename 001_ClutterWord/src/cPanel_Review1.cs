@@ -54,25 +54,27 @@ namespace ClutterWord
         }
         void SortThread()
         {
-            switch (mSortOption)
+            lock (mSortSection)
             {
-                case SORT_BY_GAMERTAG:
-                    cPlayerScore.OrderPlayerInGameByGamerTag();
-                    break;
-                case SORT_BY_WORDS_FOUND:
-                    cPlayerScore.OrderPlayerInGameByWordsFound();
-                    break;
-                case SORT_BY_LONGEST_WORD:
-                    cPlayerScore.OrderPlayerInGameByRoundWordLongest();
-                    break;
-                case SORT_BY_ROUND_SCORE:
-                    cPlayerScore.OrderPlayerInGameByScoreThisRound();
-                    break;
-                case SORT_BY_OVERALLSCORE:
-                    cPlayerScore.OrderPlayerInGameByOverallScore();
-                    break;
+                switch (mSortOption)
+                {
+                    case SORT_BY_GAMERTAG:
+                        cPlayerScore.OrderPlayerInGameByGamerTag();
+                        break;
+                    case SORT_BY_WORDS_FOUND:
+                        cPlayerScore.OrderPlayerInGameByWordsFound();
+                        break;
+                    case SORT_BY_LONGEST_WORD:
+                        cPlayerScore.OrderPlayerInGameByRoundWordLongest();
+                        break;
+                    case SORT_BY_ROUND_SCORE:
+                        cPlayerScore.OrderPlayerInGameByScoreThisRound();
+                        break;
+                    case SORT_BY_OVERALLSCORE:
+                        cPlayerScore.OrderPlayerInGameByOverallScore();
+                        break;
+                }
             }
-
         }
         public override void Update()
         {
@@ -131,7 +133,7 @@ namespace ClutterWord
                         cGameEngine.SpriteBatch.Draw(mReadyCheckMark, new Vector2(Position.X + 55, Position.Y + 89 + pos * 24), Color.White);
                     }
 
-                    cGameEngine.SpriteBatch.DrawString(mFont, player.GamerTagFormat, new Vector2(Position.X + 125, 173 + pos * 24), Color.White);
+                    cGameEngine.SpriteBatch.DrawString(mFont, player.GamerTagFormat, new Vector2(Position.X + 125, Position.Y + 85 + pos * 24), Color.White);
                     cGameEngine.SpriteBatch.DrawString(mFont, player.RoundValidWordsFormat, new Vector2(Position.X + 431 -player.RoundValidWordsWidth, Position.Y + 85 + pos * 24), Color.White);
                     cGameEngine.SpriteBatch.DrawString(mFont, player.RoundLongestWordFormat, new Vector2(Position.X + 485, Position.Y + 85 + pos * 24), Color.White);
                     cGameEngine.SpriteBatch.DrawString(mFont, player.ScoreThisRoundFormat, new Vector2(Position.X + 725 - player.ScoreThisRoundWidth, Position.Y + 85 + pos * 24), Color.White);

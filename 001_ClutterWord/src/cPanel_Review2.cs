@@ -33,6 +33,10 @@ namespace ClutterWord
         private float mStartIndex;
 
         private Object mCriticalSection = new Object();
+        /// <summary>
+        /// Held for a whole load, so a load started by a second Initialize waits for the first.
+        /// </summary>
+        private Object mLoaderSection = new Object();
         public cPanel_Review2(Texture2D Background)
             : base(Background)
         {
@@ -40,58 +44,61 @@ namespace ClutterWord
         }
         private void InitializeThread() //After first form, thread the loading of potentially large list
         {
-            cPlayerScoreData playerdata;
-            string word = "";
-            List<string> gamertags;
-
-            lock (mCriticalSection)
+            lock (mLoaderSection)
             {
-                mData.Clear();
-            }
+                cPlayerScoreData playerdata;
+                string word = "";
+                List<string> gamertags;
 
-            cPlayerScore.WordsOrderedByLength();
-            word = "";
-            word = cPlayerScore.GetFirstWord(out gamertags, 0);
-
-            int position = 0;
-            while (word.Length > 0)
-            {
-                playerdata = new cPlayerScoreData();
-                playerdata.Position = "" + (position + 1);
-                playerdata.PositionWidth = mFont.MeasureString(playerdata.Position).X;
-                playerdata.Word = cGameEngine.FixStringWidth(mFont, word, 197, "...");
-                playerdata.WordPos.X = this.Position.X + 105;
-                playerdata.WordPos.Y = this.Position.Y + 85 + position * 24;
-                playerdata.WordWidth = mFont.MeasureString(word).X;
-                playerdata.ActualPoints = word.Length * word.Length;
-                playerdata.Points = "" + word.Length * word.Length;
-                playerdata.PointsWidth = mFont.MeasureString(playerdata.Points).X;
-                playerdata.PointsPos.X = this.Position.X + 381 - playerdata.PointsWidth;
-                playerdata.PointsPos.Y = this.Position.Y + 85 + position * 24;
-
-                word = "";
-                for (int i = 0; i < gamertags.Count(); i++)
-                {
-                    if (gamertags[i] == Global.SIG.Gamertag)
-                        playerdata.PlayerFound = true;
-                    playerdata.GamerTags += gamertags[i];
-                    if (i != gamertags.Count() - 1)
-                    {
-                        playerdata.GamerTags += ", ";
-                    }
-                }
-                playerdata.GamerTags = cGameEngine.FixStringWidth(mFont, playerdata.GamerTags, 400, "...");
-                playerdata.GamerTagsPos.X = 467 + this.Position.X;
-                playerdata.GamerTagsPos.Y = this.Position.Y + 85 + position * 24;
                 lock (mCriticalSection)
                 {
-                    mData.Add(playerdata);
+                    mData.Clear();
                 }
 
+                cPlayerScore.WordsOrderedByLength();
+                word = "";
+                word = cPlayerScore.GetFirstWord(out gamertags, 0);
 
-                position++;
+                int position = 0;
+                while (word.Length > 0)
+                {
+                    playerdata = new cPlayerScoreData();
+                    playerdata.Position = "" + (position + 1);
+                    playerdata.PositionWidth = mFont.MeasureString(playerdata.Position).X;
+                    playerdata.Word = cGameEngine.FixStringWidth(mFont, word, 197, "...");
+                    playerdata.WordPos.X = this.Position.X + 105;
+                    playerdata.WordPos.Y = this.Position.Y + 85 + position * 24;
+                    playerdata.WordWidth = mFont.MeasureString(word).X;
+                    playerdata.ActualPoints = word.Length * word.Length;
+                    playerdata.Points = "" + word.Length * word.Length;
+                    playerdata.PointsWidth = mFont.MeasureString(playerdata.Points).X;
+                    playerdata.PointsPos.X = this.Position.X + 381 - playerdata.PointsWidth;
+                    playerdata.PointsPos.Y = this.Position.Y + 85 + position * 24;
 
-                word = cPlayerScore.GetNextWord(out gamertags);
+                    word = "";
+                    for (int i = 0; i < gamertags.Count(); i++)
+                    {
+                        if (gamertags[i] == Global.SIG.Gamertag)
+                            playerdata.PlayerFound = true;
+                        playerdata.GamerTags += gamertags[i];
+                        if (i != gamertags.Count() - 1)
+                        {
+                            playerdata.GamerTags += ", ";
+                        }
+                    }
+                    playerdata.GamerTags = cGameEngine.FixStringWidth(mFont, playerdata.GamerTags, 400, "...");
+                    playerdata.GamerTagsPos.X = 467 + this.Position.X;
+                    playerdata.GamerTagsPos.Y = this.Position.Y + 85 + position * 24;
+                    lock (mCriticalSection)
+                    {
+                        mData.Add(playerdata);
+                    }
+
+
+                    position++;
+
+                    word = cPlayerScore.GetNextWord(out gamertags);
+                }
             }
         }
         public override void Initialize()
@@ -125,11 +132,11 @@ namespace ClutterWord
                 mStartIndex = mData.Count;
             }
             if (mStartIndex < 0) mStartIndex = 0;
-            if (mStartIndex > mData.Count() - 9 && mData.Count() > 9)
+            if (mStartIndex > mData.Count() - 18 && mData.Count() > 18)
             {
-                mStartIndex = mData.Count() - 9;
+                mStartIndex = mData.Count() - 18;
             }
-            else if (mData.Count() <= 9)
+            else if (mData.Count() <= 18)
             {
                 mStartIndex = 0;
             }
@@ -138,24 +145,26 @@ namespace ClutterWord
             cPlayerScoreData playerdata;
             int dataCount = 0;
 
+            // The count and the rows are read under one lock, so the loader thread cannot
+            // change the list in between.
             lock (mCriticalSection)
             {
                 dataCount = mData.Count();
-            }
-            for (int data = (int)mStartIndex; data < dataCount; data++)
-            {
+                for (int data = (int)mStartIndex; data < dataCount; data++)
+                {
 
-                playerdata = mData[data];
-                playerdata.PostionPos.X = this.Position.X + 60 - playerdata.PositionWidth;
-                playerdata.PostionPos.Y = this.Position.Y + 85 + position * 24;
-                playerdata.WordPos.X = this.Position.X + 105;
-                playerdata.WordPos.Y = this.Position.Y + 85 + position * 24;
-                playerdata.PointsPos.X = this.Position.X + 381 - playerdata.PointsWidth;
-                playerdata.PointsPos.Y = this.Position.Y + 85 + position * 24;
-                playerdata.GamerTagsPos.X = 467 + this.Position.X;
-                playerdata.GamerTagsPos.Y = this.Position.Y + 85 + position * 24;
-                position++;
-                if (position >= 18) return;
+                    playerdata = mData[data];
+                    playerdata.PostionPos.X = this.Position.X + 60 - playerdata.PositionWidth;
+                    playerdata.PostionPos.Y = this.Position.Y + 85 + position * 24;
+                    playerdata.WordPos.X = this.Position.X + 105;
+                    playerdata.WordPos.Y = this.Position.Y + 85 + position * 24;
+                    playerdata.PointsPos.X = this.Position.X + 381 - playerdata.PointsWidth;
+                    playerdata.PointsPos.Y = this.Position.Y + 85 + position * 24;
+                    playerdata.GamerTagsPos.X = 467 + this.Position.X;
+                    playerdata.GamerTagsPos.Y = this.Position.Y + 85 + position * 24;
+                    position++;
+                    if (position >= 18) return;
+                }
             }
         }
         public override void Draw()
@@ -169,28 +178,25 @@ namespace ClutterWord
             lock (mCriticalSection)
             {
                 dataCount = mData.Count();
-            }
-            for (int data = (int)mStartIndex; data < dataCount; data++)
-            {
-                lock (mCriticalSection)
+                for (int data = (int)mStartIndex; data < dataCount; data++)
                 {
                     playerdata = mData[data];
-                }
-                if (playerdata.PlayerFound)
-                {
-                    colorText = Color.White;
-                }
-                else
-                {
-                    colorText = new Color(255, 100, 100);
-                }
+                    if (playerdata.PlayerFound)
+                    {
+                        colorText = Color.White;
+                    }
+                    else
+                    {
+                        colorText = new Color(255, 100, 100);
+                    }
 
-                cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Position, playerdata.PostionPos, colorText);
-                cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Word, playerdata.WordPos, colorText);
-                cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Points, playerdata.PointsPos, colorText);
-                cGameEngine.SpriteBatch.DrawString(mFont, playerdata.GamerTags, playerdata.GamerTagsPos, colorText);
-                position++;
-                if (position >= 18) break;
+                    cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Position, playerdata.PostionPos, colorText);
+                    cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Word, playerdata.WordPos, colorText);
+                    cGameEngine.SpriteBatch.DrawString(mFont, playerdata.Points, playerdata.PointsPos, colorText);
+                    cGameEngine.SpriteBatch.DrawString(mFont, playerdata.GamerTags, playerdata.GamerTagsPos, colorText);
+                    position++;
+                    if (position >= 18) break;
+                }
             }
 
             if (GamePad.GetState((PlayerIndex)Global.PlayerIndexActive).Buttons.X == ButtonState.Pressed)

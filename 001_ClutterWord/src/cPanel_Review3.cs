@@ -80,23 +80,26 @@ namespace ClutterWord
         /// </summary>
         void SortThread()
         {
-            switch (mSortOption)
+            lock (mSortSection)
             {
-                case SORT_BY_GAMERTAG:
-                    cPlayerScore.OrderPlayerInGameByGamerTag();
-                    break;
-                case SORT_BY_AVERAGE_WORD_LENGTH:
-                    cPlayerScore.OrderPlayerInGameByAverageWordLength();
-                    break;
-                case SORT_BY_VALID_WORDS:
-                    cPlayerScore.OrderPlayerInGameByValidWords();
-                    break;
-                case SORT_BY_INVALID_WORDS:
-                    cPlayerScore.OrderPlayerInGameByInvalidWords();
-                    break;
-                case SORT_BY_VALID_WORD_PERCENT:
-                    cPlayerScore.OrderPlayerInGameByValidWordPercent();
-                    break;
+                switch (mSortOption)
+                {
+                    case SORT_BY_GAMERTAG:
+                        cPlayerScore.OrderPlayerInGameByGamerTag();
+                        break;
+                    case SORT_BY_AVERAGE_WORD_LENGTH:
+                        cPlayerScore.OrderPlayerInGameByAverageWordLength();
+                        break;
+                    case SORT_BY_VALID_WORDS:
+                        cPlayerScore.OrderPlayerInGameByValidWords();
+                        break;
+                    case SORT_BY_INVALID_WORDS:
+                        cPlayerScore.OrderPlayerInGameByInvalidWords();
+                        break;
+                    case SORT_BY_VALID_WORD_PERCENT:
+                        cPlayerScore.OrderPlayerInGameByValidWordPercent();
+                        break;
+                }
             }
         }
 

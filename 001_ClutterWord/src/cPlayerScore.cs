@@ -386,7 +386,9 @@ namespace ClutterWord
                         // Every byte read is decoded by subtracting the next entry of
                         // TexturePositionOffsets, and the table position keeps running across all
                         // fields and records, so decoding only lines up if each record is read
-                        // whole and in the same field order as ScoresSave writes it.
+                        // whole and in the same field order as ScoresSave writes it. The reader is
+                        // closed however the read ends.
+                        using (BR)
                         lock (mCriticalSection)
                         {
                             // One record per pass: int length, ASCII gamer tag, ScoreOverall,
@@ -411,6 +413,7 @@ namespace ClutterWord
                                 if (Length > 15 || Length < 0)
                                 {
                                     GameEngine.cGameEngine.MessageBoxOk("Corruption", "Your local High scores have been corrupted, all data has been lost.", MessageBoxIcon.Alert);
+                                    BR.Close();
                                     try
                                     {
                                         mPlayerScores.Clear();
@@ -481,6 +484,7 @@ namespace ClutterWord
                                 if (Length > 25 || Length < 0)
                                 {
                                     GameEngine.cGameEngine.MessageBoxOk("Corruption", "Your local High scores have been corrupted, all data has been lost.", MessageBoxIcon.Alert);
+                                    BR.Close();
                                     try
                                     {
                                         mPlayerScores.Clear();

@@ -65,8 +65,19 @@ namespace ClutterWord
         }
         public override void OnEnter()
         {
-            // Restarts the animation each time the state is entered.
+            // Restarts the animation each time the state is entered: the buttons slide back by as
+            // far as they came in and wait to be enabled again, and the titles and logo start over.
+            mForm.ChangeButtonsX(8 * Math.Max(0, Math.Min(mFrame, 284) - 199));
+            mForm.Buttons.ForEach(B => B.Enabled = false);
             mFrame = 0;
+            mWordGameColor.A = 0;
+            mWordGamesPos.X = 388;
+            RectWidth = 748;
+            RectHeight = 356;
+            RectX = 550;
+            mSuckAtAlpha = 0;
+            mSuckAtColor.A = 0;
+            mSLSLogoColor.A = 0;
             base.OnEnter();
         }
         void Button_Purchase()

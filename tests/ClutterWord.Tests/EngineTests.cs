@@ -14,7 +14,7 @@ namespace ClutterWord.Tests
 {
     public class EngineTests
     {
-        static T Field<T>(object Owner, string Name)
+        internal static T Field<T>(object Owner, string Name)
         {
             return (T)Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameEngine;
 using Xunit;
 
@@ -67,6 +68,36 @@ namespace ClutterWord.Tests
             });
         }
 
+        [Fact]
+        public void ScrollingToTheEndShowsTheLastFullPage()
+        {
+            TestGame.Run(() =>
+            {
+                TestGame.ChooseMenuButton(2);
+                TestGame.FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "HighScores", 5);
+                object Panels = EngineTests.Field<object>(cGameEngine.FormManager.CurrentForm, "mPanelManager");
+                object Panel = EngineTests.Field<List<cPanel>>(Panels, "mPanels")[0];
+                TestGame.FramesUntil(() => EngineTests.Field<int>(Panel, "mQueryCount") > 0, 100);
+                Func<int, float> ShoulderRightWith = Players =>
+                {
+                    for (int i = EngineTests.Field<int>(Panel, "mQueryCount"); i < Players; i++)
+                    {
+                        string Tag = "Filler " + i, Word = "CAT";
+                        cPlayerScore.AddOrUpdate(ref Tag, 1, 1, 1, 0, ref Word, 1, 0, 3, true, "");
+                    }
+                    cPlayerScore.ClearQueryList();
+                    Pad(I => I.DPadJustPressedRight);               // sorts again
+                    TestGame.FramesUntil(() => EngineTests.Field<int>(Panel, "mQueryCount") == Players, 100);
+                    Pad(I => I.ButtonJustPressedShoulderRight);
+                    return EngineTests.Field<float>(Panel, "mStartIndex");
+                };
+                Assert.Equal(0, ShoulderRightWith(12));             // 18 rows fit: the table stays put
+                Assert.Equal(7, ShoulderRightWith(25));             // rows 8 to 25
+                Pad(I => I.ButtonJustPressedBack);
+                TestGame.FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "Menu", 5);
+            });
+        }
+
         /// <summary>
         /// Loads the files as at start-up, then puts the saved scores back for the other tests.
         /// </summary>
@@ -118,6 +149,8 @@ namespace ClutterWord.Tests
                 TestGame.WriteScores(("A Tag Of 16 Char", 1, 1, 1, "CAT", 1, 0, 3));
                 cPlayerScore.ScoresLoad();
                 AssertCleared();
+                // The refused file is not left open.
+                Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFileSystemInfos(), F => (F.LinkTarget ?? "").Contains("HighScores.dat"));
                 TestGame.WriteScores(("Word", 1, 1, 1, new string('E', 26), 1, 0, 26));
                 cPlayerScore.ScoresLoad();
                 AssertCleared();

@@ -74,6 +74,9 @@ namespace ClutterWord.Tests
                 Assert.Equal(new[] { 9, 0, 0, 16 }, Global.GameBoard.FoundWords.Select(W => W.Points));
                 Assert.Equal(new[] { true, false, false, true }, Global.GameBoard.FoundWords.Select(W => W.ValidWord));
                 Assert.Equal(25, Player.ScoreThisRound);
+                // Holding the right stick down: four words fit, so the list does not move.
+                for (int i = 0; i < 30; i++) Pad((I, P) => I.RightThumbstickY[P] = -1);
+                Assert.Equal(0, EngineTests.Field<int>(Form, "mWordDisplayIndex"));
 
                 Form.Time = TimeSpan.FromSeconds(0.5);
                 TestGame.FramesUntil(() => cGameEngine.FormManager.CurrentForm.Name == "ReviewScreen" && !cGameEngine.FormManager.TransitionInProgress, 600);
