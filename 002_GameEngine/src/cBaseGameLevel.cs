@@ -145,8 +145,12 @@ namespace GameEngine
             if (PSprites.Count > 0)
             {
                 // Sprites are drawn with alpha blending and without depth, so overlapping
-                // transparent sprites do not hide each other. Nothing changes when the list is
-                // empty.
+                // transparent sprites do not hide each other. The device's states are put back
+                // afterwards, and nothing changes when the list is empty.
+                GraphicsDevice Device = cGameEngine.Graphics.GraphicsDevice;
+                BlendState Blend = Device.BlendState;
+                DepthStencilState Depth = Device.DepthStencilState;
+                RasterizerState Rasterizer = Device.RasterizerState;
                 cGameEngine.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 for (int i = 0; i < PSprites.Count; i++)
@@ -155,6 +159,11 @@ namespace GameEngine
                 }
 
                 cGameEngine.SpriteBatch.End();
+
+                //Restore render states
+                Device.BlendState = Blend;
+                Device.DepthStencilState = Depth;
+                Device.RasterizerState = Rasterizer;
             }
         }
 

@@ -48,7 +48,7 @@ namespace GameEngine
             mPosOrig.Y = Y;
             mPos = mPosOrig;
             //mRect contains the width and height of the sprite.
-            mRect = Rectangle.Empty;
+            mRect = new Rectangle(0, 0, ButtonTexture.Width, ButtonTexture.Height);
             mButtonMode = Button_Mode.NormalTexture;
 
         }

@@ -498,7 +498,8 @@ namespace GameEngine
             else
             {
                 mFPS = mFrameCount;
-                mFrameCount = 0;
+                // This frame is the first of the new second.
+                mFrameCount = 1;
                 mLastSecond = time.TotalGameTime.Seconds;
             }
             SpriteBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied );
@@ -916,6 +917,7 @@ namespace GameEngine
                 // from the precomputed string rather than split into digits.
                 if ( Value == Int32.MinValue )
                 {
+                    lineWidth = Font.MeasureString( minValue ).X;
                     SpriteBatch.DrawString( Font, minValue, Position, Color );
                 }
                 else
@@ -958,7 +960,8 @@ namespace GameEngine
                 // drawn from the precomputed invariant-culture string instead of digit by digit.
                 if ( Value == Int32.MinValue )
                 {
-                    positionOrig.X -= Font.MeasureString( minValue ).X / ( Justification == NUMBER_JUSTIFICATION.Center ? 2 : 1 );
+                    lineWidth = Font.MeasureString( minValue ).X;
+                    positionOrig.X -= lineWidth / ( Justification == NUMBER_JUSTIFICATION.Center ? 2 : 1 );
                     SpriteBatch.DrawString( Font, minValue, positionOrig, Color );
                 }
                 else

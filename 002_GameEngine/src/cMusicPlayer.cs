@@ -30,16 +30,21 @@ namespace GameEngine
         }
 
         /// <summary>
-        /// MusicGroup is not read; this always starts "smooth". mPlaying makes Update keep the
-        /// music going.
+        /// MusicGroup is not read; this always starts "smooth", cutting off any track already
+        /// playing. mPlaying makes Update keep the music going.
         /// </summary>
         public bool PlayMusic(string MusicGroup)
         {
             bool Success = false;
 
+            if (mSound != null)
+            {
+                mSound.Stop(AudioStopOptions.Immediate);
+            }
             mSound = cGameEngine.AudioManager.GetCue("smooth");
             mSound.Play();
             mPlaying = true;
+            Success = true;
             
             return Success;
         }

@@ -129,11 +129,15 @@ namespace ClutterWord.Tests
             TestGame.Run(() =>
             {
                 cMusicPlayer Player = cGameEngine.MusicPlayer;
-                Player.PlayMusic("");
+                Assert.True(Player.PlayMusic(""));
                 Func<string> Track = () => Field<Cue>(Player, "mSound").Name;
                 Assert.Equal("smooth", Track());
                 TestGame.FramesUntil(() => Track() == "smooth_fill", 120);
-                TestGame.FramesUntil(() => Track() == "smooth", 120);
+                Cue Fill = Field<Cue>(Player, "mSound");
+                Assert.True(Player.PlayMusic(""));                  // again: the track playing stops
+                Assert.True(Fill.IsStopped);
+                Assert.Equal("smooth", Track());
+                TestGame.FramesUntil(() => Track() == "smooth_fill", 120);
                 Player.StopMusic();
                 Assert.False(Player.PlayingMusic());
             });

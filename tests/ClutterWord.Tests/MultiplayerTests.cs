@@ -96,6 +96,26 @@ namespace ClutterWord.Tests
         }
 
         [Fact]
+        public void APacketThatCouldNotBeSentIsNotSentWithTheNext()
+        {
+            TestGame.Run(() =>
+            {
+                cNetworkSimple Network = new cNetworkSimple();
+                Network.SendPrepare(9);
+                Network.SendAddData("LOST");
+                Assert.False(Network.Send());                      // no session yet
+                Network.CreatePrivateSession(Global.NetworkHooks, 1);
+                NetworkGamer Remote = new NetworkGamer("Remote Player");
+                Network.SendPrepare(7);
+                Assert.True(Network.SendToSinglePlayer(Remote, SendDataOptions.ReliableInOrder));
+                Network.CloseSession();
+                BinaryReader Packet = Received(Remote).Single();
+                Assert.Equal(7, Packet.ReadInt32());
+                Assert.Equal(4, Packet.BaseStream.Length);
+            });
+        }
+
+        [Fact]
         public void PrivateGameStartsAsHostAfterASinglePlayerRound()
         {
             Paid(() =>

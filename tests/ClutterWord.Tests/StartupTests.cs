@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using GameEngine;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace ClutterWord.Tests
@@ -15,6 +16,7 @@ namespace ClutterWord.Tests
             TestGame.Run(() =>
             {
                 TestGame.ToMenu();
+                Assert.Equal(cGameEngine.Content.Load<Texture2D>("Menus/Btn_MainMenu_Multiplayer").Width, cGameEngine.FormManager.CurrentForm.Buttons[0].Width);
                 Assert.True(Global.DoneLoadingStuff >= 3);
                 Assert.NotNull(Global.StorageDev);
                 Assert.Equal(TestGame.SeededMusicOption, Global.MusicOption);

@@ -142,13 +142,13 @@ namespace GameEngine.Network
 
         public virtual void Execute(cNetwork.BUTTON_PRESSED BP)
         {
-            // The range check runs outside the lock, so the list can shrink between the check and
-            // the indexing below.
-            if ((SelectedIndex >= 0) && (SelectedIndex < mListItems.Count))
-            {
-                cListItem li;
+            cListItem li;
 
-                lock (mCriticalSectionList)
+            // The range check runs inside the lock, so the list cannot shrink between the check
+            // and the indexing below.
+            lock (mCriticalSectionList)
+            {
+                if ((SelectedIndex >= 0) && (SelectedIndex < mListItems.Count))
                 {
                     li = (cListItem)mListItems[SelectedIndex];
                     li.Execute(BP);

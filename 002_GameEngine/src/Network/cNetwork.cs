@@ -180,6 +180,8 @@ namespace GameEngine.Network
         {
             //Get network games on background thread
             mNetworkList.Clear();
+            // Set before the thread starts, so a second X cannot start another search meanwhile.
+            mRefreshInProgress = true;
             mThread = new Thread(NetworkThread);
             mThread.Start();
 

@@ -155,17 +155,18 @@ namespace GameEngine.Network
         /// <summary>
         /// Call once per frame. With a session it pumps the session; without one it acts on a
         /// finished search: it joins the first session below MAX_PLAYERS, or creates one when none
-        /// were found.
+        /// can be joined.
         /// </summary>
         public void Update()
         {
             if (mSession != null)
             {
-                // A session disposed elsewhere is dropped here, so the search-and-join branch can
-                // run again on later frames.
+                // A session disposed elsewhere is dropped here, and the state goes back to None so
+                // JoinOrCreateSession can start again.
                 if (mSession.IsDisposed == true)
                 {
                     mSession = null;
+                    mNetworkState = NETWORD_STATE.None;
                 }
                 else
                 {
@@ -184,10 +185,8 @@ namespace GameEngine.Network
                 {
                     if (mAvailableSessions != null)
                     {
-                        // If every found session is full, neither branch runs and the state stays
-                        // NetworkSessionsLoaded, so the same full list is checked again each
-                        // frame.
-                        if (mAvailableSessions.Count > 0)
+                        // A session is created when none was found or every found session is full.
+                        if (mAvailableSessions.Any(S => S.CurrentGamerCount < MAX_PLAYERS))
                         {
                             for (int i = 0; i < mAvailableSessions.Count; i++)
                             {
@@ -199,7 +198,7 @@ namespace GameEngine.Network
                                 }
                             }
                         }
-                        else if (mAvailableSessions.Count == 0)
+                        else
                         {
                             //Create session
                             CreateSession();
@@ -223,6 +222,8 @@ namespace GameEngine.Network
             }
             catch (System.Exception e)
             {
+                // Back to None, so Update does not try again every frame and a new search can start.
+                mNetworkState = NETWORD_STATE.None;
                 mNetworkHooks.NetworkError(e, NETWORK_ERROR_LOCATION.ErrorOnBeginCreateSession);
 
                 if (Guide.IsTrialMode)
@@ -377,15 +378,15 @@ namespace GameEngine.Network
             }
         }
         /// <summary>
-        /// The session is disposed and the hooks are cleared inside CloseSession before the null
-        /// check, so once a session existed the forwarding call below is skipped.
+        /// CloseSession clears the hooks, so they are kept first and the end is still forwarded.
         /// </summary>
         void SessionEndedEventHandler(object sender, NetworkSessionEndedEventArgs e)
         {
+            iNetworkHooks Hooks = mNetworkHooks;
             CloseSession();
-            if (mNetworkHooks != null)
+            if (Hooks != null)
             {
-                mNetworkHooks.SessionEndedEventHandler(sender, e, mNetworkSessionProperties);
+                Hooks.SessionEndedEventHandler(sender, e, mNetworkSessionProperties);
             }
 
         }
@@ -459,8 +460,8 @@ namespace GameEngine.Network
             mPW.Write((int)Time.TotalMilliseconds);
         }
         /// <summary>
-        /// Returns false when nothing is queued, there is no session, or there is no local gamer.
-        /// Only the first local gamer sends.
+        /// Returns false when nothing is queued, there is no session, or there is no local gamer;
+        /// a packet not sent is dropped. Only the first local gamer sends.
         /// </summary>
         public bool SendToSinglePlayer(NetworkGamer SendTo, SendDataOptions SendOptions)
         {
@@ -491,6 +492,8 @@ namespace GameEngine.Network
                     }
                 }
             }
+            // A packet that was not sent is dropped, so the next one does not start with its bytes.
+            if (!PacketSent) mPW.BaseStream.SetLength(0);
             return PacketSent;
         }
 
@@ -517,6 +520,7 @@ namespace GameEngine.Network
                     }
                 }
             }
+            if (!PacketSent) mPW.BaseStream.SetLength(0);
             return PacketSent;
         }
 
