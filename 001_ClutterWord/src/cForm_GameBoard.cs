@@ -122,7 +122,7 @@ namespace ClutterWord
             mWordDisplayIndex = 0;
             mWordDisplayScrollDelay = 0;
             // Restart the ghost pulse at full opacity; DrawTimesUp fades it down from here.
-            mFrame = (byte)255;
+            mFrame = 255;
             mTimesUpGhost.Height = mTimesUp.Height;
             mTimesUpGhost.Width = mTimesUp.Width;
             mTimesUpGhost.Y = 308;

@@ -506,8 +506,8 @@ namespace ClutterWord
                         int Pos = mWordFound.Count - 1;
                         cGameBoardPiece Piece = mWordFound[Pos];
 
-                        int xDiff = (int)mSelectedX - Piece.X;
-                        int yDiff = (int)mSelectedY - Piece.Y;
+                        int xDiff = mSelectedX - Piece.X;
+                        int yDiff = mSelectedY - Piece.Y;
 
                         // Allows any of the 8 neighbours, or the last piece itself, which
                         // SelectLetter then ignores.
@@ -572,7 +572,7 @@ namespace ClutterWord
                         x = GameBoardX + Piece.X * 80;
                         y = GameBoardY + Piece.Y * 80;
 
-						cGameEngine.SpriteBatch.Draw(Global.GameGraphics.Letters, new Vector2((float)x, (float)y), new Rectangle?(Global.LetterRects[Piece.Letter]), Color.White);
+						cGameEngine.SpriteBatch.Draw(Global.GameGraphics.Letters, new Vector2(x, y), Global.LetterRects[Piece.Letter], Color.White);
 					}
 				}
 			}
@@ -597,15 +597,15 @@ namespace ClutterWord
 				// gives the blink.
 				if (mFlashType == FLASH_TYPE.None || mFlashState == FLASH_STATE.Off)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersHighlighted, new Vector2((float)x, (float)y), new Rectangle?(Global.LetterRects[cGameBoardPiece.Letter]), Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersHighlighted, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
                 }
                 else if (mFlashType == FLASH_TYPE.ValidWord)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersValidSelection, new Vector2((float)x, (float)y), new Rectangle?(Global.LetterRects[cGameBoardPiece.Letter]), Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersValidSelection, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
                 }
                 else if (mFlashType == FLASH_TYPE.InvalidWord)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersInvalidSelection, new Vector2((float)x, (float)y), new Rectangle?(Global.LetterRects[cGameBoardPiece.Letter]), Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersInvalidSelection, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
                 }
 			}
 			// Draws an arrow between consecutive traced letters; x2 and y2 hold the previous
@@ -681,7 +681,7 @@ namespace ClutterWord
                 x = GameBoardX + Piece.X * 80;
                 y = GameBoardY + Piece.Y * 80;
 
-                cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LetterHighlight, new Vector2((float)x, (float)y), Color.White);
+                cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LetterHighlight, new Vector2(x, y), Color.White);
 			}
 		}
 

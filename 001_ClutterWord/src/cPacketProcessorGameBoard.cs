@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 
 namespace ClutterWord
 {
@@ -17,11 +16,11 @@ namespace ClutterWord
                 {
                     // Fields are read in the order string, int mode, int milliseconds; the sender
                     // must write them in exactly that order.
-                    String strGameBoard = ((BinaryReader)Packet.PacketData).ReadString();
-                    cPacketSender.GB_OR_RS game_or_round = (cPacketSender.GB_OR_RS)((BinaryReader)Packet.PacketData).ReadInt32();
+                    String strGameBoard = Packet.PacketData.ReadString();
+                    cPacketSender.GB_OR_RS game_or_round = (cPacketSender.GB_OR_RS)Packet.PacketData.ReadInt32();
                     // The third field is a duration in milliseconds, for example 90000 gives a
                     // TimeSpan of 1:30.
-                    TimeSpan expiring_time = new TimeSpan(0, 0, 0, 0, ((BinaryReader)Packet.PacketData).ReadInt32());
+                    TimeSpan expiring_time = new TimeSpan(0, 0, 0, 0, Packet.PacketData.ReadInt32());
 
                     if (game_or_round == cPacketSender.GB_OR_RS.GameBoard)
                     {

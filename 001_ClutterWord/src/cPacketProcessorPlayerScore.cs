@@ -35,7 +35,7 @@ namespace ClutterWord
                     wordsFoundOverAllCount,
                     wordsFoundOverAllPoints,
                     mostRecentWordValid,
-                    (Packet.PacketFromGamer as Gamer).Gamertag
+                    Packet.PacketFromGamer.Gamertag
                     );
 
             }

@@ -64,7 +64,7 @@ namespace ClutterWord
             // The filter state is remembered so a later change can be spotted in Update and
             // trigger a new sort.
             mFriendFilterOn = cPlayerScore.FriendFilterOn;
-            Thread t = new Thread(new ThreadStart(SortThread));
+            Thread t = new Thread(SortThread);
             t.Start();
         }
 
@@ -122,7 +122,7 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_GAMERTAG;
                 }
-                Thread t = new Thread(new ThreadStart(SortThread));
+                Thread t = new Thread(SortThread);
                 t.Start();
             }
             if (cGameEngine.InputManager.DPadJustPressedLeft[(int)Global.PlayerIndexActive])
@@ -133,7 +133,7 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_AVERAGE_POINTS_PER_WORD;
                 }
-                Thread t = new Thread(new ThreadStart(SortThread));
+                Thread t = new Thread(SortThread);
                 t.Start();
             }
 
@@ -159,7 +159,7 @@ namespace ClutterWord
             if(mFriendFilterOn != cPlayerScore.FriendFilterOn)
             {
                 mFriendFilterOn = cPlayerScore.FriendFilterOn;
-                Thread t = new Thread(new ThreadStart(SortThread));
+                Thread t = new Thread(SortThread);
                 t.Start();
             }
         }

@@ -49,7 +49,7 @@ namespace ClutterWord
         public override void Activate()
         {
             base.Activate();
-            System.Threading.Thread thread1 = new System.Threading.Thread(new System.Threading.ThreadStart(SortThread));
+            System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
             thread1.Start();            
         }
         void SortThread()
@@ -94,7 +94,7 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_GAMERTAG;
                 }
-                System.Threading.Thread thread1 = new System.Threading.Thread(new System.Threading.ThreadStart(SortThread));
+                System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
                 thread1.Start();
             }
             if (cGameEngine.InputManager.DPadJustPressedLeft[(int)Global.PlayerIndexActive])
@@ -105,7 +105,7 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_OVERALLSCORE;
                 }
-                System.Threading.Thread thread1 = new System.Threading.Thread(new System.Threading.ThreadStart(SortThread));
+                System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
                 thread1.Start();
             }
         }

@@ -56,7 +56,6 @@ namespace ClutterWord
                 }
 
                 cPlayerScore.WordsOrderedByLength();
-                word = "";
                 word = cPlayerScore.GetFirstWord(out gamertags, 0);
 
                 int position = 0;
@@ -114,7 +113,7 @@ namespace ClutterWord
                 Global.GameBoard.ResetGameBoard();
             }
 
-            System.Threading.Thread thread1 = new System.Threading.Thread(new System.Threading.ThreadStart(InitializeThread));
+            System.Threading.Thread thread1 = new System.Threading.Thread(InitializeThread);
             thread1.Start();
         }
         public override void Update()
@@ -199,7 +198,7 @@ namespace ClutterWord
                 }
             }
 
-            if (GamePad.GetState((PlayerIndex)Global.PlayerIndexActive).Buttons.X == ButtonState.Pressed)
+            if (GamePad.GetState(Global.PlayerIndexActive).Buttons.X == ButtonState.Pressed)
             {
                 if (Global.GameBoard!=null && PanelManager.PanelState == cPanelManager.PANEL_STATES.StaticPanel && !cGameEngine.FormManager.TransitionInProgress)
                 {

@@ -38,7 +38,7 @@ namespace ClutterWord
                                                     cButton_FlashWhenPressed.GAMEPAD_BUTTON.B,
                                                     Global.PlayerIndexActive);
 
-            B.ButtonProc = new cButton.Button_Proc(Button_Cancel);
+            B.ButtonProc = Button_Cancel;
 
             ButtonAdd(B);
 
@@ -49,7 +49,7 @@ namespace ClutterWord
                                                     cButton_FlashWhenPressed.GAMEPAD_BUTTON.X,
                                                     Global.PlayerIndexActive);
 
-            B.ButtonProc = new cButton.Button_Proc(Button_Purchase_Game);
+            B.ButtonProc = Button_Purchase_Game;
 
             ButtonAdd(B);
 
@@ -60,7 +60,7 @@ namespace ClutterWord
                                                     cButton_FlashWhenPressed.GAMEPAD_BUTTON.A,
                                                     Global.PlayerIndexActive);
 
-            B.ButtonProc = new cButton.Button_Proc(Button_Exit);
+            B.ButtonProc = Button_Exit;
 
             ButtonAdd(B);
         }
