@@ -143,7 +143,7 @@ namespace ClutterWord
 
             if (Global.MusicOption > 0)
             {
-                GameEngine.cGameEngine.AudioManager.Play("GameBoard_music_" + Global.MusicOption.ToString());
+                GameEngine.cGameEngine.AudioManager.Play(Global.MusicHeading + Global.MusicOption.ToString());
             }
 
             // Buttons are disabled when time runs out, so they are enabled again on each visit.
@@ -181,7 +181,7 @@ namespace ClutterWord
             {
                 // Uses the same cue name as Activate, so the track that was started is the one
                 // stopped.
-                GameEngine.cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString(),
+                GameEngine.cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString(),
                 AudioStopOptions.AsAuthored);
             }
 
@@ -491,7 +491,7 @@ namespace ClutterWord
 
                     if (Global.MusicOption > 0)
                     {
-                        GameEngine.cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString(),
+                        GameEngine.cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString(),
                         AudioStopOptions.AsAuthored);
                     }
 

@@ -111,7 +111,7 @@ namespace ClutterWord
             // Option 0 means music off, so there is no track to stop.
             if (Global.MusicOption > 0)
             {
-                cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString());
+                cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString());
             }
             // Cycles 1, 2, 3, 4 and back to 0; track names are "GameBoard_music_" followed by the
             // option.
@@ -125,7 +125,7 @@ namespace ClutterWord
             TextAdd(new Vector2(200,200), MusicNames[Global.MusicOption]);
             if (Global.MusicOption > 0)
             {
-                cGameEngine.AudioManager.Play("GameBoard_music_" + Global.MusicOption.ToString());
+                cGameEngine.AudioManager.Play(Global.MusicHeading + Global.MusicOption.ToString());
             }
         }
         void Button_InviteFriends()

@@ -86,7 +86,7 @@ namespace ClutterWord
         {
             if (Global.MusicOption > 0)
             {
-                cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString());
+                cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString());
             }
             Global.MusicOption++;
             if (Global.MusicOption > 4)
@@ -97,7 +97,7 @@ namespace ClutterWord
             TextAdd(new Vector2(100, 360), MusicNames[Global.MusicOption]);
             if (Global.MusicOption > 0)
             {
-                cGameEngine.AudioManager.Play("GameBoard_music_" + Global.MusicOption.ToString());
+                cGameEngine.AudioManager.Play(Global.MusicHeading + Global.MusicOption.ToString());
             }
         }
         void Button_ResumeGame()
@@ -105,7 +105,7 @@ namespace ClutterWord
             // A preview track started by the toggle is stopped before leaving.
             if (Global.MusicOption > 0)
             {
-                cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString());
+                cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString());
             }
             cGameEngine.FormManager.CurrentForm.PopUpRemove();
         }
@@ -119,7 +119,7 @@ namespace ClutterWord
                 cGameEngine.InputManager.MenuJustPressedStart = false;
                 if (Global.MusicOption > 0)
                 {
-                    cGameEngine.AudioManager.Stop("GameBoard_music_" + Global.MusicOption.ToString());
+                    cGameEngine.AudioManager.Stop(Global.MusicHeading + Global.MusicOption.ToString());
                 }
                 ParentForm.PopUpRemove();
             }

@@ -568,9 +568,9 @@ namespace ClutterWord
 					// Letters in the trace are skipped here and redrawn highlighted below.
 					if (Piece.LetterUsed == false)
 					{
-                        // Each cell is 80 pixels square from the board origin.
-                        x = GameBoardX + Piece.X * 80;
-                        y = GameBoardY + Piece.Y * 80;
+                        // Each cell is LETTER_SIZE pixels square from the board origin.
+                        x = GameBoardX + Piece.X * Global.LETTER_SIZE;
+                        y = GameBoardY + Piece.Y * Global.LETTER_SIZE;
 
 						cGameEngine.SpriteBatch.Draw(Global.GameGraphics.Letters, new Vector2(x, y), Global.LetterRects[Piece.Letter], Color.White);
 					}
@@ -590,8 +590,8 @@ namespace ClutterWord
 			int arrowRot = -1;
 			foreach (cGameBoardPiece cGameBoardPiece in this.mWordFound)
             {
-                x = GameBoardX + cGameBoardPiece.X * 80;
-                y = GameBoardY + cGameBoardPiece.Y * 80;
+                x = GameBoardX + cGameBoardPiece.X * Global.LETTER_SIZE;
+                y = GameBoardY + cGameBoardPiece.Y * Global.LETTER_SIZE;
 
 				// During the Off phase of a flash, traced letters show the normal highlight, which
 				// gives the blink.
@@ -613,8 +613,8 @@ namespace ClutterWord
 			foreach (cGameBoardPiece cGameBoardPiece in this.mWordFound)
 			{
 				arrowRot = -1;
-                x = GameBoardX + cGameBoardPiece.X * 80;
-                y = GameBoardY + cGameBoardPiece.Y * 80;
+                x = GameBoardX + cGameBoardPiece.X * Global.LETTER_SIZE;
+                y = GameBoardY + cGameBoardPiece.Y * Global.LETTER_SIZE;
 				// arrowRot runs clockwise from up (0) in 45-degree steps; the offsets put the
 				// 40x40 arrow on the edge between the two cells.
 				if (cGameBoardPiece.X == x2 && cGameBoardPiece.Y < y2 && x2 > -1)
@@ -678,8 +678,8 @@ namespace ClutterWord
             {
                 // The cursor is drawn last so it sits above the letters and arrows.
                 cGameBoardPiece Piece = this.GameBoardArray[this.mSelectedX, this.mSelectedY];
-                x = GameBoardX + Piece.X * 80;
-                y = GameBoardY + Piece.Y * 80;
+                x = GameBoardX + Piece.X * Global.LETTER_SIZE;
+                y = GameBoardY + Piece.Y * Global.LETTER_SIZE;
 
                 cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LetterHighlight, new Vector2(x, y), Color.White);
 			}

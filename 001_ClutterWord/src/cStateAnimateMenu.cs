@@ -54,7 +54,7 @@ namespace ClutterWord
         }
         public cStateAnimateMenu(cForm_MenuScreen Form)
         {
-            mStateId = 10;
+            mStateId = (int)MENU_STATES.ANIM_IN;
             mForm = Form;
             mWordGames = cGameEngine.Content.Load<Texture2D>("MainMenu_Logo_WordGames");
             mSuckAt = cGameEngine.Content.Load<Texture2D>("MainMenu_Logo_ISuckAt");
