@@ -54,8 +54,8 @@ namespace ClutterWord
                 StackTrace = ST; 
                 ExceptionMessage = EM;
 
-                // A new GraphicsDeviceManager is set up because the failed game's one was disposed
-                // when its using block ended.
+                // A new GraphicsDeviceManager is set up because the failed game's one belongs to
+                // that game.
                 cGameEngine.Graphics = new GraphicsDeviceManager(this);
 
                 cGameEngine.Graphics.PreferredBackBufferHeight = 720;
