@@ -650,22 +650,22 @@ namespace ClutterWord
             if (mTime.Minutes == 0 && mTime.Seconds < 10)
             {
                 //**************For final 10 seconds of game fade background to red**************
-                float temp = (float)mTime.TotalMilliseconds / 10000;
+                float TimeLeftFraction = (float)mTime.TotalMilliseconds / 10000;
 
                 // Past zero the value would go negative, so it is clamped; the red layer then
                 // draws fully opaque.
                 if (mTime.TotalMilliseconds < 0)
                 {
-                    temp = 0;
+                    TimeLeftFraction = 0;
                 }
 
-                byte RedAlpha = (byte)(255 * temp);
-                byte BlueAlpha = (byte)(255 * (1 - temp));
+                byte BlueAlpha = (byte)(255 * TimeLeftFraction);
+                byte RedAlpha = (byte)(255 * (1 - TimeLeftFraction));
 
                 // The blue layer fades out as time drops, while the red layer drawn over it fades
                 // in.
-                Color ColorBlue = new Color(255, 255, 255, (int)RedAlpha);
-                Color ColorRed = new Color(255, 255, 255, (int)BlueAlpha);
+                Color ColorBlue = new Color(255, 255, 255, (int)BlueAlpha);
+                Color ColorRed = new Color(255, 255, 255, (int)RedAlpha);
 
                 GameEngine.cGameEngine.SpriteBatch.Draw(mBackgroundBlue, Vector2.Zero, ColorBlue);
                 GameEngine.cGameEngine.SpriteBatch.Draw(mBackgroundRed, Vector2.Zero, ColorRed);
@@ -756,9 +756,9 @@ namespace ClutterWord
                         mFoundWordListPos, mInvalidWordColor);
                     //***************Draw Invalid Word X, right aligned with the points*
 
-                    int Draw = 840 - mFoundWordInvalidWord.Width;
+                    int InvalidMarkX = 840 - mFoundWordInvalidWord.Width;
                     GameEngine.cGameEngine.SpriteBatch.Draw(mFoundWordInvalidWord,
-                        new Vector2(Draw, 169 + (Loop * 25)), Color.White);
+                        new Vector2(InvalidMarkX, 169 + (Loop * 25)), Color.White);
                 }
 
                 Loop++;

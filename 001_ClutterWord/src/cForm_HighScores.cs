@@ -44,19 +44,17 @@ namespace ClutterWord
             mScrollingIcon = cGameEngine.Content.Load<Texture2D>("Menus/ScrollingInstruction");
 
             //Menu back button
-            cButton_FlashWhenPressed Back;
-            // The same local variable is used again below for the friends filter button; each
-            // button keeps its own ButtonProc.
-            Back = new cButton_FlashWhenPressed(450, 630, cGameEngine.Content.Load<Texture2D>("Menus/MainMenu_Idle"), cGameEngine.Content.Load<Texture2D>("Menus/MainMenu_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.BACK, Global.PlayerIndexActive);
-            Back.ButtonProc = Button_B;
-            ButtonAdd(Back);
-            mLocalButtons.Add(Back);
+            cButton_FlashWhenPressed Button;
+            Button = new cButton_FlashWhenPressed(450, 630, cGameEngine.Content.Load<Texture2D>("Menus/MainMenu_Idle"), cGameEngine.Content.Load<Texture2D>("Menus/MainMenu_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.BACK, Global.PlayerIndexActive);
+            Button.ButtonProc = Button_B;
+            ButtonAdd(Button);
+            mLocalButtons.Add(Button);
 
             //Filter friends
-            Back = new cButton_FlashWhenPressed(100, 630, cGameEngine.Content.Load<Texture2D>("Menus/FilterFriends_Idle"), cGameEngine.Content.Load<Texture2D>("Menus/FilterFriends_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.Y, Global.PlayerIndexActive);
-            Back.ButtonProc = Button_Y_FriendFilter;
-            ButtonAdd(Back);
-            mLocalButtons.Add(Back);
+            Button = new cButton_FlashWhenPressed(100, 630, cGameEngine.Content.Load<Texture2D>("Menus/FilterFriends_Idle"), cGameEngine.Content.Load<Texture2D>("Menus/FilterFriends_Active"), cButton_FlashWhenPressed.GAMEPAD_BUTTON.Y, Global.PlayerIndexActive);
+            Button.ButtonProc = Button_Y_FriendFilter;
+            ButtonAdd(Button);
+            mLocalButtons.Add(Button);
         }
 
         private void Button_B()

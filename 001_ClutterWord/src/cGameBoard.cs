@@ -315,7 +315,7 @@ namespace ClutterWord
 
         /// <summary>
         /// Depth-first search from LastPiece over its 8 neighbours; a dead end unmarks and drops
-        /// everything it added past NumOfWordsFound, so the caller's path stays intact.
+        /// everything it added past NumOfLettersFound, so the caller's path stays intact.
         /// </summary>
         private bool SubFindWord(ref string Word, int LetterNumber, cGameBoardPiece LastPiece)
 		{
@@ -328,38 +328,38 @@ namespace ClutterWord
 				WordFound = true;
 				return WordFound;
 			}
-			cGameBoardPiece cGameBoardPiece;
-			int NumOfWordsFound = this.mWordFound.Count();
+			cGameBoardPiece Piece;
+			int NumOfLettersFound = this.mWordFound.Count();
 			char Letter = Word.Substring(LetterNumber, 1).ToCharArray()[0];
-			for (int mRow = -1; mRow < 2; mRow++)
+			for (int RowOffset = -1; RowOffset < 2; RowOffset++)
 			{
-				y = LastPiece.Y + mRow;
+				y = LastPiece.Y + RowOffset;
 				if (y >= 0 && y <= 4)
 				{
-					for (int mCol = -1; mCol < 2; mCol++)
+					for (int ColOffset = -1; ColOffset < 2; ColOffset++)
 					{
-						x = LastPiece.X + mCol;
+						x = LastPiece.X + ColOffset;
 						if (x >= 0 && x <= 4)
 						{
-							cGameBoardPiece = this.GameBoardArray[x, y];
-							if (cGameBoardPiece.Letter == Letter && cGameBoardPiece.LetterUsed == false)
+							Piece = this.GameBoardArray[x, y];
+							if (Piece.Letter == Letter && Piece.LetterUsed == false)
 							{
-                                cGameBoardPiece.LetterUsed = true;
-								this.mWordFound.Add(cGameBoardPiece);
+                                Piece.LetterUsed = true;
+								this.mWordFound.Add(Piece);
 
-                                WordFound = this.SubFindWord(ref Word, LetterNumber + 1, cGameBoardPiece);
+                                WordFound = this.SubFindWord(ref Word, LetterNumber + 1, Piece);
 
 								if (WordFound == true)
 								{
 									break;
 								}
 
-								for (int i = NumOfWordsFound; i < this.mWordFound.Count(); i++)
+								for (int i = NumOfLettersFound; i < this.mWordFound.Count(); i++)
 								{
-									cGameBoardPiece = this.mWordFound[i];
-                                    cGameBoardPiece.LetterUsed = false;
+									Piece = this.mWordFound[i];
+                                    Piece.LetterUsed = false;
 								}
-								this.mWordFound.RemoveRange(NumOfWordsFound, this.mWordFound.Count() - NumOfWordsFound);
+								this.mWordFound.RemoveRange(NumOfLettersFound, this.mWordFound.Count() - NumOfLettersFound);
 							}
 						}
 					}
@@ -401,8 +401,8 @@ namespace ClutterWord
         {
             if (this.mWordFound.Count > 0)
             {
-                cGameBoardPiece cGameBoardPiece = this.mWordFound[this.mWordFound.Count - 1];
-                cGameBoardPiece.LetterUsed = false;
+                cGameBoardPiece Piece = this.mWordFound[this.mWordFound.Count - 1];
+                Piece.LetterUsed = false;
                 this.mWordFound.RemoveAt(this.mWordFound.Count - 1);
                 return;
             }
@@ -581,92 +581,92 @@ namespace ClutterWord
 			{
 				return;
 			}
-			int x2 = -1;
-			int y2 = -1;
+			int xPrevCell = -1;
+			int yPrevCell = -1;
 			int xPrev = -1;
 			int yPrev = -1;
 			int xMid = 0;
 			int yMid = 0;
 			int arrowRot = -1;
-			foreach (cGameBoardPiece cGameBoardPiece in this.mWordFound)
+			foreach (cGameBoardPiece Piece in this.mWordFound)
             {
-                x = GameBoardX + cGameBoardPiece.X * Global.LETTER_SIZE;
-                y = GameBoardY + cGameBoardPiece.Y * Global.LETTER_SIZE;
+                x = GameBoardX + Piece.X * Global.LETTER_SIZE;
+                y = GameBoardY + Piece.Y * Global.LETTER_SIZE;
 
 				// During the Off phase of a flash, traced letters show the normal highlight, which
 				// gives the blink.
 				if (mFlashType == FLASH_TYPE.None || mFlashState == FLASH_STATE.Off)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersHighlighted, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersHighlighted, new Vector2(x, y), Global.LetterRects[Piece.Letter], Color.White);
                 }
                 else if (mFlashType == FLASH_TYPE.ValidWord)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersValidSelection, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersValidSelection, new Vector2(x, y), Global.LetterRects[Piece.Letter], Color.White);
                 }
                 else if (mFlashType == FLASH_TYPE.InvalidWord)
                 {
-                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersInvalidSelection, new Vector2(x, y), Global.LetterRects[cGameBoardPiece.Letter], Color.White);
+                    cGameEngine.SpriteBatch.Draw(Global.GameGraphics.LettersInvalidSelection, new Vector2(x, y), Global.LetterRects[Piece.Letter], Color.White);
                 }
 			}
-			// Draws an arrow between consecutive traced letters; x2 and y2 hold the previous
-			// piece's cell, and -1 means there is none yet, so the first letter gets no arrow.
-			foreach (cGameBoardPiece cGameBoardPiece in this.mWordFound)
+			// Draws an arrow between consecutive traced letters; xPrevCell and yPrevCell hold the
+			// previous piece's cell, and -1 means there is none yet, so the first letter gets no arrow.
+			foreach (cGameBoardPiece Piece in this.mWordFound)
 			{
 				arrowRot = -1;
-                x = GameBoardX + cGameBoardPiece.X * Global.LETTER_SIZE;
-                y = GameBoardY + cGameBoardPiece.Y * Global.LETTER_SIZE;
+                x = GameBoardX + Piece.X * Global.LETTER_SIZE;
+                y = GameBoardY + Piece.Y * Global.LETTER_SIZE;
 				// arrowRot runs clockwise from up (0) in 45-degree steps; the offsets put the
 				// 40x40 arrow on the edge between the two cells.
-				if (cGameBoardPiece.X == x2 && cGameBoardPiece.Y < y2 && x2 > -1)
+				if (Piece.X == xPrevCell && Piece.Y < yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev + 20;
 					yMid = yPrev - 20;
 					arrowRot = 0;
 				}
-				if (cGameBoardPiece.X > x2 && cGameBoardPiece.Y < y2 && x2 > -1)
+				if (Piece.X > xPrevCell && Piece.Y < yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev + 63;
 					yMid = yPrev - 20;
 					arrowRot = 1;
 				}
-				if (cGameBoardPiece.X > x2 && cGameBoardPiece.Y == y2 && x2 > -1)
+				if (Piece.X > xPrevCell && Piece.Y == yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev + 63;
 					yMid = yPrev + 20;
 					arrowRot = 2;
 				}
-				if (cGameBoardPiece.X > x2 && cGameBoardPiece.Y > y2 && x2 > -1)
+				if (Piece.X > xPrevCell && Piece.Y > yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev + 63;
 					yMid = yPrev + 63;
 					arrowRot = 3;
 				}
-				if (cGameBoardPiece.X == x2 && cGameBoardPiece.Y > y2 && x2 > -1)
+				if (Piece.X == xPrevCell && Piece.Y > yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev + 20;
 					yMid = yPrev + 63;
 					arrowRot = 4;
 				}
-				if (cGameBoardPiece.X < x2 && cGameBoardPiece.Y > y2 && x2 > -1)
+				if (Piece.X < xPrevCell && Piece.Y > yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev - 20;
 					yMid = yPrev + 63;
 					arrowRot = 5;
 				}
-				if (cGameBoardPiece.X < x2 && cGameBoardPiece.Y == y2 && x2 > -1)
+				if (Piece.X < xPrevCell && Piece.Y == yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev - 23;
 					yMid = yPrev + 20;
 					arrowRot = 6;
 				}
-				if (cGameBoardPiece.X < x2 && cGameBoardPiece.Y < y2 && x2 > -1)
+				if (Piece.X < xPrevCell && Piece.Y < yPrevCell && xPrevCell > -1)
 				{
 					xMid = xPrev - 20;
 					yMid = yPrev - 20;
 					arrowRot = 7;
 				}
-				x2 = cGameBoardPiece.X;
-				y2 = cGameBoardPiece.Y;
+				xPrevCell = Piece.X;
+				yPrevCell = Piece.Y;
 				xPrev = x;
 				yPrev = y;
                 if (arrowRot > -1)

@@ -17,9 +17,9 @@ namespace ClutterWord
                 
                 TimeSpan TSPlayTimeLeftAfterPause = new TimeSpan(0, 0, 0, 0, TotalGameTime);
 
-                string WordList = Packet.PacketData.ReadString();
+                string GameBoard = Packet.PacketData.ReadString();
 
-                Global.StartGame(WordList, TSPlayTimeLeftAfterPause);
+                Global.StartGame(GameBoard, TSPlayTimeLeftAfterPause);
             }
             catch
             {

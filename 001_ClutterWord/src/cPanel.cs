@@ -15,7 +15,7 @@ namespace ClutterWord
     /// </summary>
     internal class cPanel
     {
-        private Texture2D mReviewBackground;
+        private Texture2D mBackground;
         public Vector2 Position;
         protected SpriteFont mFont;
         private cPanelManager mPanelManager;
@@ -34,7 +34,7 @@ namespace ClutterWord
 
         public cPanel(Texture2D Background)
         {
-            mReviewBackground = Background;
+            mBackground = Background;
             // Every panel starts with the Miramonte 20 font; subclasses can replace it through the
             // protected field.
             mFont = cGameEngine.FontFind("Miramonte", 20);
@@ -66,7 +66,7 @@ namespace ClutterWord
         /// </summary>
         public virtual void Draw()
         {
-            cGameEngine.SpriteBatch.Draw(mReviewBackground, Position, Color.White);
+            cGameEngine.SpriteBatch.Draw(mBackground, Position, Color.White);
         }
     }
 }

@@ -167,11 +167,11 @@ namespace ClutterWord
         public override void Draw()
         {
             base.Draw();
-            object queue = null;
+            object criticalSection = null;
             // The lock object comes from the score class so drawing does not walk the list while a
             // sort thread reorders it.
-            cPlayerScore.GetCriticalSectionQueryObject(ref queue);
-            lock (queue)
+            cPlayerScore.GetCriticalSectionQueryObject(ref criticalSection);
+            lock (criticalSection)
             {
                 // GetFirstPlayer and GetNextPlayer keep iteration state, so the whole walk has to
                 // stay inside the lock.

@@ -49,8 +49,8 @@ namespace ClutterWord
         public override void Activate()
         {
             base.Activate();
-            System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
-            thread1.Start();            
+            System.Threading.Thread t = new System.Threading.Thread(SortThread);
+            t.Start();            
         }
         void SortThread()
         {
@@ -94,8 +94,8 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_GAMERTAG;
                 }
-                System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
-                thread1.Start();
+                System.Threading.Thread t = new System.Threading.Thread(SortThread);
+                t.Start();
             }
             if (cGameEngine.InputManager.DPadJustPressedLeft[(int)Global.PlayerIndexActive])
             {
@@ -105,8 +105,8 @@ namespace ClutterWord
                 {
                     mSortOption = SORT_BY_OVERALLSCORE;
                 }
-                System.Threading.Thread thread1 = new System.Threading.Thread(SortThread);
-                thread1.Start();
+                System.Threading.Thread t = new System.Threading.Thread(SortThread);
+                t.Start();
             }
         }
         public override void Draw()
