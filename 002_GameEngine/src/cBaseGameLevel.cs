@@ -48,7 +48,7 @@ namespace GameEngine
             {
                 if (PointSprites[i].ID == PS.ID)
                 {
-                    cps = (cPointSprite)PointSprites[i];
+                    cps = PointSprites[i];
                     cps.Position = Position;
                     // The copy is written back so the change holds even if cPointSprite is a value
                     // type.
@@ -79,7 +79,7 @@ namespace GameEngine
                 PS.Position = Pos;
                 PS.Index = 0;
                 PS.Textures = Textures;
-                PS.Size = (int)Textures[0].Width;
+                PS.Size = Textures[0].Width;
 
                 if (Size > 0)
                     PS.Size = Size;

@@ -300,7 +300,7 @@ namespace GameEngine
                 if (mSounds.Count() > 0)
                 {
                     mCurrentIndex = 0;
-                    sd = (cSoundDef)mSounds[mCurrentIndex];
+                    sd = mSounds[mCurrentIndex];
                     if (sd != null)
                     {
                         // play sound
@@ -321,7 +321,7 @@ namespace GameEngine
                         if (mCurrentIndex < mSounds.Count())
                         {
                             // play the next sound
-                            sd = (cSoundDef)mSounds[mCurrentIndex];
+                            sd = mSounds[mCurrentIndex];
                             sd.SoundCue.Play();
                         }
                         else
@@ -362,7 +362,7 @@ namespace GameEngine
            if (mCurrentIndex >= 0 && mCurrentIndex < mSounds.Count)
            {
                // pause the current sound
-               cSoundDef sd = (cSoundDef)mSounds[mCurrentIndex];
+               cSoundDef sd = mSounds[mCurrentIndex];
 
                if (sd != null)
                {
@@ -376,7 +376,7 @@ namespace GameEngine
             if (mCurrentIndex >= 0 && mCurrentIndex < mSounds.Count)
             {
                 // resume the current sound
-                cSoundDef sd = (cSoundDef)mSounds[mCurrentIndex];
+                cSoundDef sd = mSounds[mCurrentIndex];
 
                 if (sd != null)
                 {

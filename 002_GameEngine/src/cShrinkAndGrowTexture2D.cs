@@ -52,13 +52,13 @@ namespace GameEngine
             // moves 1 and Y moves 0.5.
             if (mRect.Width > mRect.Height)
             {
-                mYIncreaseAmount = (float)mHeight / (float)mWidth;
+                mYIncreaseAmount = mHeight / mWidth;
                 mXIncreaseAmount = 1;
             }
             else
             {
                 mYIncreaseAmount = 1;
-                mXIncreaseAmount = (float)mWidth / (float)mHeight;
+                mXIncreaseAmount = mWidth / mHeight;
             }
             mInitDrawDelay = DrawDelay;
             mInitInflateDelay = InflateDelay;

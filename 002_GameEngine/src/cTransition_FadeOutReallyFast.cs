@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using cGameEngine = GameEngine.cGameEngine;
 
 namespace GameEngine
 {
@@ -63,7 +62,7 @@ namespace GameEngine
             base.Draw(gameTime);
             // The alpha is clamped to the byte range, and the texture is stretched over the whole
             // viewport.
-            cGameEngine.SpriteBatch.Draw(mFadeOut, new Rectangle(0, 0, cGameEngine.Graphics.GraphicsDevice.Viewport.Width, cGameEngine.Graphics.GraphicsDevice.Viewport.Height), new Color(255, 255, 255, (int)MathHelper.Clamp((float)mFadeAmount, 0.0f, 255.0f)));
+            cGameEngine.SpriteBatch.Draw(mFadeOut, new Rectangle(0, 0, cGameEngine.Graphics.GraphicsDevice.Viewport.Width, cGameEngine.Graphics.GraphicsDevice.Viewport.Height), new Color(255, 255, 255, (int)MathHelper.Clamp(mFadeAmount, 0.0f, 255.0f)));
 
         }
 

@@ -103,7 +103,7 @@ namespace GameEngine.Network
             {
                 for (int i = 0; i < mListItems.Count; i++)
                 {
-                    li = (cListItem)mListItems[i];
+                    li = mListItems[i];
                     li.Selected = false;
                 }
             }
@@ -150,7 +150,7 @@ namespace GameEngine.Network
             {
                 if ((SelectedIndex >= 0) && (SelectedIndex < mListItems.Count))
                 {
-                    li = (cListItem)mListItems[SelectedIndex];
+                    li = mListItems[SelectedIndex];
                     li.Execute(BP);
                 }
             }

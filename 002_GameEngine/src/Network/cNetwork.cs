@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.GamerServices;
-using GamerServicesDispatcher = Microsoft.Xna.Framework.GamerServices.GamerServicesDispatcher;
 using Microsoft.Xna.Framework;
 
 namespace GameEngine.Network
