@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace GameEngine
 {
 	/// <summary>
-	/// Draws a BoundingBox as 12 white-free colored lines, reusing one effect and vertex array
+	/// Draws a BoundingBox as 12 lines of the given color, reusing one effect and vertex array
 	/// across calls.
 	/// </summary>
 	public static class BoundingBoxRenderer

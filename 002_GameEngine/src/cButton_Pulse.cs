@@ -14,7 +14,7 @@ namespace GameEngine
         public cButton_Pulse(int X, int Y, Texture2D ButtonTexture, Texture2D ButtonTextureSelected) :
             base(X, Y, ButtonTexture, ButtonTextureSelected)
         {
-            mSelectedButton = new cShrinkAndGrowTexture2D(ButtonTextureSelected, 3/*inc frames*/, 0/*increment by*/);
+            mSelectedButton = new cShrinkAndGrowTexture2D(ButtonTextureSelected, 3/*inc frames*/, 0/*draw delay*/);
             mSelectedButton.X = X;
             mSelectedButton.Y = Y;
             mSelectedButton.InflationMax = 10;

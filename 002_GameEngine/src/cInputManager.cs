@@ -44,8 +44,8 @@ namespace GameEngine
 		    public void Update()
 			{
 				// Once both strengths are back to zero, this does nothing, so a finished vibration
-				// is not sent to the pad again every frame. mDone is never set in the code shown,
-				// so Done always returns false.
+				// is not sent to the pad again every frame. mDone is never set, so Done always
+				// returns false.
 				if( mHighFreq > 0.0f || mLowFreq > 0.0f )
 				{
 					// The elapsed test uses a strict less-than against the unpaused game clock.

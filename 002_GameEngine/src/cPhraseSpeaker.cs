@@ -101,11 +101,11 @@ namespace GameEngine
         {
             if (mCurrentIndex == -1)
             {
-                Cue c1 = GameEngine.cGameEngine.AudioManager.GetCue(SoundID);
-                if (c1 != null)
+                Cue NewCue = GameEngine.cGameEngine.AudioManager.GetCue(SoundID);
+                if (NewCue != null)
                 {
                     cSoundDef sd = new cSoundDef();
-                    sd.SoundCue = c1;
+                    sd.SoundCue = NewCue;
                     mSounds.Add(sd);
                 }
             }

@@ -22,7 +22,7 @@ namespace GameEngine
         int mInflateDelay;
         INFLATE_DIRECTION mInflateDirection;
         int mInflateAmount;
-        int INFLATION_MAX = 6;
+        int mInflationMax = 6;
         Texture2D mPulseGraphic;
         bool mHide = false;
         float mScale = 1f;
@@ -96,7 +96,7 @@ namespace GameEngine
         public float X { get { return mX; } set { mX = value; } }
         public float Y { get { return mY; } set { mY = value; } }
         public int DrawDelay { get { return mDrawDelay; } set { mDrawDelay = value; } }
-        public int InflationMax { get { return INFLATION_MAX; } set { INFLATION_MAX = value; } }
+        public int InflationMax { get { return mInflationMax; } set { mInflationMax = value; } }
         public byte Opacity { get { return mTransparency; } set { mTransparency = value; } }
         public bool Hide { get { return mHide; } set { mHide = value; } }
         public void Update()
@@ -128,9 +128,9 @@ namespace GameEngine
                     mHeight += mYIncreaseAmount * 2;
                 }
                 mInflateAmount++;
-                // After INFLATION_MAX steps the direction flips; with 6, the sprite shrinks 6
+                // After mInflationMax steps the direction flips; with 6, the sprite shrinks 6
                 // steps then grows back 6.
-                if (mInflateAmount >= INFLATION_MAX)
+                if (mInflateAmount >= mInflationMax)
                 {
                     mInflateAmount = 0;
                     if (mInflateDirection == INFLATE_DIRECTION.Increase)
