@@ -419,6 +419,9 @@ namespace GameEngine.Network
         /// </summary>
         public void SendPrepare(int PacketType)
         {
+            // Each packet starts empty, so the bytes of one that could not be sent are not sent
+            // with it.
+            mPW.BaseStream.SetLength(0);
             mPW.Write(PacketType);
         }
         public void SendAddData(String Data)
@@ -460,8 +463,8 @@ namespace GameEngine.Network
             mPW.Write((int)Time.TotalMilliseconds);
         }
         /// <summary>
-        /// Returns false when nothing is queued, there is no session, or there is no local gamer;
-        /// a packet not sent is dropped. Only the first local gamer sends.
+        /// Returns false when nothing is queued, there is no session, or there is no local gamer.
+        /// Only the first local gamer sends.
         /// </summary>
         public bool SendToSinglePlayer(NetworkGamer SendTo, SendDataOptions SendOptions)
         {
@@ -492,8 +495,6 @@ namespace GameEngine.Network
                     }
                 }
             }
-            // A packet that was not sent is dropped, so the next one does not start with its bytes.
-            if (!PacketSent) mPW.BaseStream.SetLength(0);
             return PacketSent;
         }
 
@@ -520,7 +521,6 @@ namespace GameEngine.Network
                     }
                 }
             }
-            if (!PacketSent) mPW.BaseStream.SetLength(0);
             return PacketSent;
         }
 
