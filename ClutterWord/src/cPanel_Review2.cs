@@ -113,8 +113,8 @@ namespace ClutterWord
                 Global.GameBoard.ResetGameBoard();
             }
 
-            System.Threading.Thread thread1 = new System.Threading.Thread(InitializeThread);
-            thread1.Start();
+            System.Threading.Thread t = new System.Threading.Thread(InitializeThread);
+            t.Start();
         }
         public override void Update()
         {
